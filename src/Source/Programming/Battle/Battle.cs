@@ -1,0 +1,22 @@
+using System.Windows.Forms;
+using Tao.OpenGl;
+
+namespace Battle
+{
+  public enum ActorAction
+  {
+    Idle,
+    Moving,
+    Striking,
+    Blocking,
+    Dying
+  }
+
+  public enum KnightMood
+  {
+    Neutral,
+    Inspired,
+    Rage,
+    Fear
+  }
+}

@@ -1,0 +1,7 @@
+namespace Elements
+{
+  public interface IWorkable
+  {
+    Goods Work();
+  }
+}

@@ -1,0 +1,18 @@
+namespace Elements
+{
+  public enum Month
+  {
+    January,
+    February,
+    March,
+    April,
+    May,
+    June,
+    July,
+    August,
+    September,
+    October,
+    November,
+    December
+  }
+}

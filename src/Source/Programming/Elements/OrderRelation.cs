@@ -1,0 +1,9 @@
+namespace Elements
+{
+  public enum OrderRelation
+  {
+    Suspicion,
+    Favour,
+    Trust
+  }
+}

@@ -1,0 +1,10 @@
+namespace Elements
+{
+  public enum Season
+  {
+    Spring,
+    Summer,
+    Autumn,
+    Winter
+  }
+}

@@ -1,0 +1,9 @@
+namespace Elements
+{
+  public enum WeatherState
+  {
+    Clear,
+    Snowing,
+    Storming
+  }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Drawing.Imaging;
+
+namespace ELBEFEN
+{
+	/// <summary>
+	/// Entry point of the application.
+	/// </summary>
+    class MainGalnenix
+    {
+        [STAThread]
+		static void Main() 
+		{
+			System.Windows.Forms.Application.Run(new guiWindow());
+		}
+    }
+}
