@@ -6,6 +6,15 @@ namespace ELBEFEN
 {
     public class GUI
     {
+        /// <summary>
+        /// Slots of the gui store.
+        /// </summary>
+        public enum GUIWindows
+        {
+            Menu = 1,
+            Save = 2
+        }
+
         private const string texBackgroundPlan = "data/background/plan.jpg";
 
         private const string texBackgroundWaterMill = "data/background/watermill.jpg";

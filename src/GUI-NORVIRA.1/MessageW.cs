@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using ELBEFEN.Elements;
+using Elements;
 
 namespace ELBEFEN
 {

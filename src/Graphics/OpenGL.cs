@@ -136,9 +136,9 @@ namespace Battle
 			{
 				int length;
 				Gl.glGetProgramiv(result, Gl.GL_INFO_LOG_LENGTH, out length);
-				IntPtr err = Marshal.AllocHGlobal(length);
+				System.Text.StringBuilder err = new System.Text.StringBuilder(length);
 				Gl.glGetInfoLogARB(result, length, out length, err);
-				System.Windows.Forms.MessageBox.Show("Failed to link the program:\n" + Marshal.PtrToStringAnsi(err));
+				System.Windows.Forms.MessageBox.Show("Failed to link the program:\n" + err);
 			}
 
 			return result;
@@ -184,9 +184,9 @@ namespace Battle
 			if(compiled == 0)
 			{
 				Gl.glGetShaderiv(result, Gl.GL_INFO_LOG_LENGTH, out lines);
-				IntPtr err = Marshal.AllocHGlobal(lines);
+				System.Text.StringBuilder err = new System.Text.StringBuilder(lines);
 				Gl.glGetInfoLogARB(result, lines, out lines, err);
-				System.Windows.Forms.MessageBox.Show("Failed to compile the shader:\n" + Marshal.PtrToStringAnsi(err));
+				System.Windows.Forms.MessageBox.Show("Failed to compile the shader:\n" + err);
 			}
 			return result;
 		}

@@ -442,7 +442,7 @@ namespace Elements
     /// <returns>
     /// The chosen variant's index.
     /// </returns>
-    public int Message(string message, string[] replyVariants)
+    public int Message(string message, params string[] replyVariants)
     {
       return shell.Message(message, replyVariants);
     }

@@ -53,7 +53,7 @@ namespace Battle
 			ticks --;
 			if (ticks <= 0)
 			{
-				if (state == ActorAction.Waiting && target == null)
+				if (state == ActorAction.Idle && target == null)
 				{
 					Outlaw target = battle.GetNearestTarget(this);
 					if (target != null)

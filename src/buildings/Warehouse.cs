@@ -1,5 +1,4 @@
 using System;
-using GUI;
 using System.Reflection;
 using System.IO;
 using System.Collections;

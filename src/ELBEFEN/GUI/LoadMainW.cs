@@ -51,6 +51,11 @@ namespace ELBEFEN
 			myForm.MouseMove += new MouseEventHandler(this.MouseMoveEventHandler);
 		}
 
+		private void LoadList()
+		{
+			fileList = SaveFolder.Files(path, pattern);
+		}
+
 		private void CaclDestRectangles()
 		{
 			destArea = new Rectangle(location.X, location.Y, width, height);

@@ -170,10 +170,10 @@ namespace Battle
             Array actionValues = Enum.GetValues(typeof (ActorAction));
             animations = new Animation[actionValues.Length];
             animations[(int)ActorAction.Idle] = new Animation(8, 9);
-            animations[(int) ActorAction.Die] = new Animation(4, 7);
-            animations[(int) ActorAction.Respawn] = new Animation(8, 11);
-            animations[(int) ActorAction.Attack] = new Animation(12, 15);
-            animations[(int) ActorAction.Move] = new Animation(0, 3);
+            animations[(int) ActorAction.Dying] = new Animation(4, 7);
+            animations[(int) ActorAction.Blocking] = new Animation(8, 11);
+            animations[(int) ActorAction.Striking] = new Animation(12, 15);
+            animations[(int) ActorAction.Moving] = new Animation(0, 3);
         }
 
         /// <summary>
@@ -403,7 +403,9 @@ namespace Battle
             Gl.glGetDoublev(Gl.GL_PROJECTION_MATRIX, projection);
             winX = (float)mousePosition.X;
             winY = (float)viewport[3] - (float)mousePosition.Y - 1.0f;
-            Gl.glReadPixels(mousePosition.X, viewport[3] - mousePosition.Y - 1, 1, 1, Gl.GL_DEPTH_COMPONENT, Gl.GL_FLOAT, out winZ);
+            float[] depth = new float[1];
+            Gl.glReadPixels(mousePosition.X, viewport[3] - mousePosition.Y - 1, 1, 1, Gl.GL_DEPTH_COMPONENT, Gl.GL_FLOAT, depth);
+            winZ = depth[0];
             if (winZ == 1.0f)
             {
                 return new Point(-1, -1);

@@ -428,6 +428,11 @@ namespace ELBEFEN
 			Control.FromHandle(GUI.Current.Handle).MouseMove += new MouseEventHandler(this.MouseMoveEventHandler);
 		}
 
+		private void LoadList()
+		{
+			this.fileList = SaveFolder.Files(path, pattern);
+		}
+
 		//calculates the destination rectangles
 		private void CaclDestRectangles()
 		{

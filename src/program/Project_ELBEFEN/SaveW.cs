@@ -50,6 +50,10 @@ namespace ELBEFEN
 			Control.FromHandle(GUI.Current.Handle).MouseMove += new MouseEventHandler(MouseMoveEventHandler);
 			Control.FromHandle(GUI.Current.Handle).KeyPress +=new KeyPressEventHandler(KeyPressEventHandler);
 		}
+		private void LoadList()
+		{
+			fileList = SaveFolder.Files(path, pattern);
+		}
 		//Calculates all areas to be printed
 		private void CaclDestRectangles()
 		{

@@ -11,12 +11,4 @@ namespace Battle
     Blocking,
     Dying
   }
-
-  public enum KnightMood
-  {
-    Neutral,
-    Inspired,
-    Rage,
-    Fear
-  }
 }

@@ -1,0 +1,6 @@
+namespace Elements
+{
+  public interface IGrindable
+  {
+  }
+}
