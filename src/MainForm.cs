@@ -114,6 +114,9 @@ namespace Battle
 		/// </summary>
 		private void OnIdle(object sender, EventArgs args)
 		{
+			// Mono raises Application.Idle on every thread's message loop.
+			if (InvokeRequired)
+				return;
 			Invalidate();
 			framesPerSecond ++;
 		}
@@ -124,8 +127,8 @@ namespace Battle
 		public void StartBattle()
 		{
 			battle = new Battle(size, knights, outlaws);
-			renderer.SetBattle(battle);
 			Generate();
+			renderer.SetBattle(battle);
 			paused = true;
 		}
 
@@ -279,6 +282,7 @@ namespace Battle
 		private void MainFormClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			running = false;
+			Application.Idle -= new EventHandler(OnIdle);
 			knights = battle.Knights.Count;
 			outlaws = battle.Outlaws.Count;
 			timer.Stop();

@@ -468,6 +468,7 @@ namespace Elements
 
                 int mood = 5 * starved;
                 DecreaseMood(mood);
+                RemoveSerfs(starved);
             }
             // Hit reputation
             owner.DecreaseSecularReputation(slr);

@@ -119,11 +119,11 @@ namespace Battle
 			int result = Gl.glCreateProgram();
 
 			// Create and attach the vertex shader.
-			int vertexShader = LoadShader(Gl.GL_VERTEX_SHADER, "data\\shaders\\" + name + ".vert");
+			int vertexShader = LoadShader(Gl.GL_VERTEX_SHADER, "data/shaders/" + name + ".vert");
 			Gl.glAttachShader(result, vertexShader);
 
 			// Create and attach the fragment shader.
-			int fragmentShader = LoadShader(Gl.GL_FRAGMENT_SHADER, "data\\shaders\\" + name + ".frag");
+			int fragmentShader = LoadShader(Gl.GL_FRAGMENT_SHADER, "data/shaders/" + name + ".frag");
 			Gl.glAttachShader(result, fragmentShader);
 
 			// Link the program.

@@ -9,7 +9,7 @@ namespace ELBEFEN
 {
 	public class BuildW : IGui
 	{
-		private const string pathDescription = "Data/Buildings/description.txt";
+		private const string pathDescription = "data/Buildings/description.txt";
 
 		private Point location;
 		private int width;

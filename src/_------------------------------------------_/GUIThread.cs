@@ -177,6 +177,7 @@ namespace ELBEFEN
 				else
 				{
 					System.Windows.Forms.Control.FromHandle(GUI.Current.Handle).Invoke(new MethodInvoker(GUI.Current.AddNewGame));
+					load = false;
 					active = false;
 				}
 			}

@@ -243,6 +243,10 @@ namespace Elements
             }
 
             int canBeEaten = (MonthsTillHarvest() + 2) * manor.SerfCount - manor.Granary.FoodCount;
+            if (canBeEaten < 0)
+            {
+                canBeEaten = 0;
+            }
             if (canBeEaten > harvest.Count)
             {
                 canBeEaten = harvest.Count;

@@ -153,11 +153,11 @@ namespace Battle
                 useShaders = false;
                 return;
             }
-            snowTexture = OpenGL.Load2DTexture(@"data\textures\snow.bmp");
-            noiseTexture = OpenGL.Load2DTexture(@"data\textures\noise.bmp");
-            flameTexture = OpenGL.Load2DTexture(@"data\textures\flame.bmp");
-            knightTexture = OpenGL.Load2DTexture(@"data\textures\knight.jpg");
-            outlawTexture = OpenGL.Load2DTexture(@"data\textures\outlaw.jpg");
+            snowTexture = OpenGL.Load2DTexture("data/textures/snow.bmp");
+            noiseTexture = OpenGL.Load2DTexture("data/textures/noise.bmp");
+            flameTexture = OpenGL.Load2DTexture("data/textures/flame.bmp");
+            knightTexture = OpenGL.Load2DTexture("data/textures/knight.jpg");
+            outlawTexture = OpenGL.Load2DTexture("data/textures/outlaw.jpg");
         }
 
         /// <summary>
@@ -165,8 +165,8 @@ namespace Battle
         /// </summary>
         private void LoadModels()
         {
-            knight = new Model(@"data\models\knight.md2");
-            outlaw = new Model(@"data\models\knight.md2");
+            knight = new Model("data/models/knight.md2");
+            outlaw = new Model("data/models/knight.md2");
             Array actionValues = Enum.GetValues(typeof (ActorAction));
             animations = new Animation[actionValues.Length];
             animations[(int)ActorAction.Idle] = new Animation(8, 9);
@@ -211,7 +211,7 @@ namespace Battle
                     neighbours[0] = new Vector(1f/size, heightMap[y, x] - heightMap[y - 1, x], 0);
                     neighbours[1] = new Vector(0, heightMap[y, x] - heightMap[y, x - 1], 1f/size);
                     neighbours[2] = new Vector(-1f/size, heightMap[y, x] - heightMap[y + 1, x], 0);
-                    neighbours[3] = new Vector(0, -(heightMap[y, x] - heightMap[y, x + 1]), -1f/size);
+                    neighbours[3] = new Vector(0, heightMap[y, x] - heightMap[y, x + 1], -1f/size);
                     normals[y, x] = (neighbours[1]*neighbours[0] + neighbours[2]*neighbours[1] + neighbours[3]*neighbours[2] + neighbours[0]*neighbours[3]).Normalize();
                 }
             }

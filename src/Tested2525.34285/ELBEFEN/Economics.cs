@@ -146,7 +146,7 @@ namespace Elements
 			number = reader.ReadInt32();
 			for (int i = 0; i < number; i++)
 			{
-				EconomicEvent economicEvent = new EconomicEvent("", Elements.Wealth.Empty, 0);
+				EconomicEvent economicEvent = new EconomicEvent("", new Wealth(), 0);
 				economicEvent.Load(reader);
 				economicEvents.Add(economicEvent);
 			}
