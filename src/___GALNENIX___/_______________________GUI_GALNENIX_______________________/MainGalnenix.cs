@@ -12,6 +12,7 @@ namespace ELBEFEN
 		static void Main() 
 		{
 			System.Windows.Forms.Application.Run(new guiWindow());
+			Elements.AudioEngine.Close();
 		}
     }
 }
