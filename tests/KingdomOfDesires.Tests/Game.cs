@@ -1,16 +1,29 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ELBEFEN;
 using Xunit;
+using Xunit.Abstractions;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("KingdomOfDesires.Tests.QuitLast", "KingdomOfDesires.Tests")]
 
 namespace KingdomOfDesires.Tests
 {
+	/// <summary>Runs the tests of quitting the program after all the others.</summary>
+	public class QuitLast : ITestCollectionOrderer
+	{
+		public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+		{
+			return collections.OrderBy(collection => collection.DisplayName.EndsWith(".QuitTests") ? 1 : 0);
+		}
+	}
+
 	/// <summary>
 	/// Starts the program once, as its entry point does, and plays it as a player would:
 	/// clicks and keys go through the main window's own mouse and key events.
@@ -26,17 +39,22 @@ namespace KingdomOfDesires.Tests
 		{
 			if (thread != null)
 				return;
-			// The game opens data/ relative to the folder it runs in.
-			string home = Path.GetDirectoryName(typeof(Game).Assembly.Location);
-			while (!Directory.Exists(Path.Combine(home, "data")))
-				home = Path.GetDirectoryName(home);
-			Environment.CurrentDirectory = home;
+			Home();
 			MethodInfo main = typeof(GUI).Assembly.GetType("ELBEFEN.MainGalnenix").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
 			thread = new Thread(() => main.Invoke(null, null));
 			thread.IsBackground = true;
 			thread.Start();
 			Until(() => GUI.Current != null);
 			On(() => AtStart = (object[])GUI.Current.GuiStore.Clone());
+		}
+
+		/// <summary>Goes to the folder that holds data/: the game opens its files relative to it.</summary>
+		public static void Home()
+		{
+			string home = Path.GetDirectoryName(typeof(Game).Assembly.Location);
+			while (!Directory.Exists(Path.Combine(home, "data")))
+				home = Path.GetDirectoryName(home);
+			Environment.CurrentDirectory = home;
 		}
 
 		/// <summary>Whether the program's entry point has returned.</summary>
@@ -112,22 +130,14 @@ namespace KingdomOfDesires.Tests
 			On(() => method.Invoke(Window, new object[] { args }));
 		}
 
-		/// <summary>Whether the world's thread waits for the player (at a message or the plan).</summary>
-		public static bool WorldWaits
-		{
-			get
-			{
-				Thread world = IShellThread.CurrentThread;
-				return world != null && (world.ThreadState & ThreadState.Suspended) != 0;
-			}
-		}
-
-		/// <summary>Closes the message shown, with the reply given where it asks a question.</summary>
+		/// <summary>Waits for a message, then closes it, with the reply given where it asks a question;
+		/// returns its text.</summary>
 		public static string CloseMessage(int reply = 0)
 		{
+			Until(() => GUI.Current.Message != null);
 			MessageW message = GUI.Current.Message;
 			string text = Field<string>(message, "message");
-			Until(() => WorldWaits || IShellThread.CurrentThread == null);
+			WaitForTheWorld();
 			if (message.DestReply != null)
 				Click(message.DestReply[reply]);
 			else
@@ -136,18 +146,41 @@ namespace KingdomOfDesires.Tests
 			return text;
 		}
 
+		/// <summary>A message from the world's thread is answered once that thread has stopped for it:
+		/// it shows the message first and then suspends itself (or is suspended by the window's thread).</summary>
+		public static void WaitForTheWorld()
+		{
+			Until(() =>
+			{
+				Thread world = IShellThread.CurrentThread;
+				if (world == null)
+					return true;
+				ThreadState state = world.ThreadState;
+				if ((state & ThreadState.SuspendRequested) != 0)
+					return false;
+				return !IShellThread.IsEndTurn || (state & ThreadState.Suspended) != 0;
+			});
+		}
+
 		/// <summary>Ends the turn with the key 'e' and closes its messages until the month is over
-		/// or the yearly plan is shown.</summary>
-		public static void EndTurn(int reply = 0)
+		/// or the yearly plan is shown; returns the messages' texts.</summary>
+		public static List<string> EndTurn(int reply = 0)
 		{
 			Key('e');
 			Until(() => IShellThread.IsEndTurn);
+			return FinishTurn(reply);
+		}
+
+		public static List<string> FinishTurn(int reply = 0)
+		{
+			List<string> texts = new List<string>();
 			while (IShellThread.IsEndTurn && GUI.Current.Alterplanw == null)
 			{
 				if (GUI.Current.Message != null)
-					CloseMessage(reply);
+					texts.Add(CloseMessage(reply));
 				Thread.Sleep(20);
 			}
+			return texts;
 		}
 
 		/// <summary>Starts a new game from the main menu with the name given and closes its letter.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace KingdomOfDesires.Tests
 {
 	/// <summary>
-	/// Jobs 1, 11, 12 and 15: the start on the main menu, the credits, quitting and the sounds.
+	/// Jobs 1, 11 and 15: the start on the main menu, the credits and the sounds.
 	/// </summary>
 	public class StartTests
 	{
@@ -28,28 +28,6 @@ namespace KingdomOfDesires.Tests
 			Game.Click(credits, "destButton");
 			Assert.IsType<NewGameW>(Game.Slot(2));
 			Assert.IsType<MainMenu>(Game.Slot(0));
-		}
-
-		[Fact]
-		public void QuitEndsTheProgram()
-		{
-			AppDomain domain = AppDomain.CreateDomain("quit", null, AppDomain.CurrentDomain.SetupInformation);
-			try
-			{
-				domain.DoCallBack(QuitInItsOwnDomain);
-				Assert.Equal(true, domain.GetData("ended"));
-			}
-			finally
-			{
-				AppDomain.Unload(domain);
-			}
-		}
-
-		private static void QuitInItsOwnDomain()
-		{
-			Game.Start();
-			Game.Click(Game.Slot(2), "destQuit");
-			AppDomain.CurrentDomain.SetData("ended", Game.Ended(20));
 		}
 
 		[Fact]
@@ -111,6 +89,20 @@ namespace KingdomOfDesires.Tests
 				Environment.CurrentDirectory = home;
 				Directory.Delete(folder, true);
 			}
+		}
+	}
+
+	/// <summary>
+	/// Job 12: quitting ends the program, so it runs after every other test (see QuitLast).
+	/// </summary>
+	public class QuitTests
+	{
+		[Fact]
+		public void QuitOnTheMainMenuEndsTheProgram()
+		{
+			Game.ToMainMenu();
+			Game.Click(Game.Slot(2), "destQuit");
+			Assert.True(Game.Ended(20));
 		}
 	}
 }
