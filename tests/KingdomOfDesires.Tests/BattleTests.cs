@@ -17,7 +17,7 @@ namespace KingdomOfDesires.Tests
 		[Fact]
 		public void ADefendedAttackIsFoughtOutOnTheBattlefieldAndItsLossesGoBackToTheManor()
 		{
-			Game.Home();
+			Game.Start();        // the main window is there, as in the game
 			TestShell shell = TestShell.NewWorld();
 			Manor manor = World.ActiveWorld.ActiveManor;
 			typeof(Manor).GetField("knightCount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manor, 4);
