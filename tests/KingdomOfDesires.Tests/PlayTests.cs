@@ -107,6 +107,21 @@ namespace KingdomOfDesires.Tests
 		}
 
 		[Fact]
+		public void ALostGameReturnsToTheMainMenu()
+		{
+			Game.NewGame("Arthur");
+			World.ActiveWorld.Player.DecreaseSecularReputation(100);
+			Game.CloseMessage();
+
+			List<string> messages = Game.EndTurn();
+
+			Assert.Contains(messages, m => m.StartsWith("Due to your extensive disrespect for secular society"));
+			Game.Until(() => Game.Slot(0) is ELBEFEN.MainMenu);
+			Assert.Null(GUI.Current.Hud);
+			Assert.IsType<NewGameW>(Game.Slot(2));
+		}
+
+		[Fact]
 		public void TheTaxesWindowRaisesAndLowersARateBetweenItsDefaultAndMaximum()
 		{
 			Game.NewGame("Arthur");
