@@ -20,8 +20,8 @@ namespace KingdomOfDesires.Tests
 			Game.Start();        // the main window is there, as in the game
 			TestShell shell = TestShell.NewWorld();
 			Manor manor = World.ActiveWorld.ActiveManor;
-			typeof(Manor).GetField("knightCount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manor, 4);
-			typeof(Manor).GetField("equippedKnightCount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manor, 4);
+			Game.SetField(manor, "knightCount", 4);
+			Game.SetField(manor, "equippedKnightCount", 4);
 
 			bool won = false;
 			System.Threading.Thread world = new System.Threading.Thread(() => won = World.ActiveWorld.Battle(2));

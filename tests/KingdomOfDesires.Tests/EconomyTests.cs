@@ -48,7 +48,7 @@ namespace KingdomOfDesires.Tests
 		public void EquippingKnightsTakesASwordAnArmorAndAHorseEach()
 		{
 			TestShell.NewWorld();
-			typeof(Manor).GetField("knightCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Manor, 3);
+			Game.SetField(Manor, "knightCount", 3);
 			Manor.Warehouse.Deposit(new Swords(2));
 			Manor.Warehouse.Deposit(new Armor(2));
 

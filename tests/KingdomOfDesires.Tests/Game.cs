@@ -119,9 +119,19 @@ namespace KingdomOfDesires.Tests
 
 		public static T Field<T>(object owner, string name)
 		{
+			return (T)FieldOf(owner, name).GetValue(owner is Type ? null : owner);
+		}
+
+		/// <summary>Sets a field of the game's own, to lay out a state a test starts from.</summary>
+		public static void SetField(object owner, string name, object value)
+		{
+			FieldOf(owner, name).SetValue(owner, value);
+		}
+
+		private static FieldInfo FieldOf(object owner, string name)
+		{
 			Type type = owner as Type ?? owner.GetType();
-			FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
-			return (T)field.GetValue(owner is Type ? null : owner);
+			return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
 		}
 
 		private static void Raise(string name, EventArgs args)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using ELBEFEN;
 using Elements;
 using Xunit;
@@ -23,11 +22,6 @@ namespace KingdomOfDesires.Tests
 		private static Manor Manor
 		{
 			get { return World.ActiveWorld.ActiveManor; }
-		}
-
-		private static void SetKnights(int count)
-		{
-			typeof(Manor).GetField("knightCount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Manor, count);
 		}
 
 		[Fact]
@@ -149,7 +143,7 @@ namespace KingdomOfDesires.Tests
 			Game.Click(amount.DestAcceptButton);
 			Assert.Equal("Not enough knights to equip.", Game.CloseMessage());
 
-			SetKnights(1);
+			Game.SetField(Manor, "knightCount", 1);
 			foreach (Goods goods in new Goods[] { new Swords(1), new Armor(1), new Horses(1) })
 				Manor.Warehouse.Deposit(goods);
 			Game.Click(warehouse, "destEquipKnights");

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Elements;
 using Xunit;
 
@@ -19,7 +18,7 @@ namespace KingdomOfDesires.Tests
 		/// <summary>Makes every chance of the world come true, and every random value its least.</summary>
 		internal static void Rig(World world)
 		{
-			world.GetType().GetField("random", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(world, new Rigged());
+			Game.SetField(world, "random", new Rigged());
 		}
 
 		private class Rigged : Random
