@@ -335,6 +335,7 @@ namespace Elements
     /// </param>
     public void EndGame(bool win)
     {
+      ended = true;
       shell.EndGame(win);
     }
 
@@ -714,6 +715,18 @@ namespace Elements
 
 
     /// <summary>
+    /// Gets a value indicating whether the game in this world has ended.
+    /// </summary>
+    public bool Ended
+    {
+      get
+      {
+        return ended;
+      }
+    }
+
+
+    /// <summary>
     /// Gets the world that is currently in play.
     /// </summary>
     public static World ActiveWorld
@@ -802,6 +815,7 @@ namespace Elements
     private Random random;
     private StringBuilder messageBuffer;
     private bool storeMessages;
+    private bool ended;
 
     private static World activeWorld = null;
 

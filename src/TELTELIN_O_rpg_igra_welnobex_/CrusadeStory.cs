@@ -36,7 +36,7 @@ namespace Elements
 				World.ActiveWorld.ActiveManor.Warehouse.Withdraw(new Horses(horses));
 			}
 
-			if (World.ActiveWorld.Date.Year == 10)
+			if (World.ActiveWorld.Date.Year == 10 && !World.ActiveWorld.Ended)
 			{
 				World.ActiveWorld.StoryMessage("With our help, the King gathered a great army. This Crusade will definitely be a success. Your service will not be forgotten.");
 				World.ActiveWorld.Player.AddScore(500);

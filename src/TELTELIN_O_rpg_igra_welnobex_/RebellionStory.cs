@@ -37,7 +37,7 @@ namespace Elements
 			}
 
 
-			if (World.ActiveWorld.Date.Year == 10)
+			if (World.ActiveWorld.Date.Year == 10 && !World.ActiveWorld.Ended)
 			{
 				World.ActiveWorld.Player.AddScore(400);
 				World.ActiveWorld.NextChapter(new CrusadeStory());

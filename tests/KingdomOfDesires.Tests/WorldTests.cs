@@ -91,13 +91,14 @@ namespace KingdomOfDesires.Tests
 				Manor.Warehouse.Deposit(new Swords(5));
 				World.ActiveWorld.Date.Year = 9;
 				World.ActiveWorld.Date.Month = Month.December;
+				int letters = shell.Letters.Count;
 				World.ActiveWorld.AdvanceTime();
+				Assert.StartsWith("Dear ", shell.Letters[letters]);        // the chapter's own, before any of the month's
 				Assert.IsType(chapters[i], Game.Field<Story>(World.ActiveWorld, "story"));
 				Assert.Equal(lands[i], Manor.Land);
 				Assert.Equal(1, World.ActiveWorld.Date.Year);
 				Assert.Same(lord, World.ActiveWorld.Player);
 			}
-			Assert.Equal(5, shell.Letters.Count);
 			Assert.Contains("Duke N, have left this world", shell.Letters[1]);
 			Assert.Equal(100 + 200 + 300 + 400, lord.Score);
 			Assert.Equal(40 * 4 - 10 - 20 - 30 - 35, Manor.Treasury.GoldenCoins);
@@ -119,6 +120,28 @@ namespace KingdomOfDesires.Tests
 			Assert.Equal(true, shell.Result);
 			Assert.Contains(shell.Messages, m => m.StartsWith("Congratulations! You have won the game"));
 			Assert.Equal(0, Manor.Warehouse.Count("Horses"));
+		}
+
+		[Fact]
+		public void AGameLostInAChaptersLastYearIsNeitherWonNorGoneOnWith()
+		{
+			foreach (Story chapter in new Story[] { new RebellionStory(), new CrusadeStory() })
+			{
+				TestShell shell = TestShell.NewWorld();
+				World.ActiveWorld.NextChapter(chapter);
+				World.ActiveWorld.Player.OrdersWrath();
+				World.ActiveWorld.Player.OrdersWrath();        // under suspicion
+				Manor.Treasury.AddWealth(40, 0, 0);        // the tax is there, the swords or horses are not
+				World.ActiveWorld.Date.Year = 9;
+				World.ActiveWorld.Date.Month = Month.December;
+
+				World.ActiveWorld.AdvanceTime();
+
+				Assert.Equal(false, shell.Result);
+				Assert.Contains(shell.Letters, letter => letter.Contains("dealt with strictly"));
+				Assert.Same(chapter, Game.Field<Story>(World.ActiveWorld, "story"));
+				Assert.Equal(0, World.ActiveWorld.Player.Score);
+			}
 		}
 
 		[Fact]
