@@ -63,5 +63,20 @@ namespace Battle
 				normals[i * 3 + 2] = normal.Z;
 			}
 		}
+
+		// Gives each corner of the triangles its own vertex and normal, in the order of the corners,
+		// so that a vertex shared by triangles can take other texture coordinates in each.
+		public void SplitCorners(ushort[] vertexIndices)
+		{
+			float[] cornerVertices = new float[vertexIndices.Length * 3];
+			float[] cornerNormals = new float[vertexIndices.Length * 3];
+			for(int i = 0; i < cornerVertices.Length; i++)
+			{
+				cornerVertices[i] = vertices[vertexIndices[i / 3] * 3 + i % 3];
+				cornerNormals[i] = normals[vertexIndices[i / 3] * 3 + i % 3];
+			}
+			vertices = cornerVertices;
+			normals = cornerNormals;
+		}
 	}
 }

@@ -80,7 +80,10 @@ namespace Battle
 			reader.BaseStream.Seek(frameOffset, SeekOrigin.Begin);
 			frames = new Frame[animationCount];
 			for (int i = 0; i < animationCount; i ++)
+			{
 				frames[i].Read(reader, frameSize);
+				frames[i].SplitCorners(triangles.VertexIndices);
+			}
 
 			// Close stream
 			reader.Close();
@@ -103,7 +106,7 @@ namespace Battle
 			// Render with vector array
 			Gl.glVertexPointer(3, Gl.GL_FLOAT, 0, frames[frame].Vertices);
 			Gl.glTexCoordPointer(2, Gl.GL_FLOAT, 0, triangles.TexCoords);
-			Gl.glDrawElements(Gl.GL_TRIANGLES, triangles.VertexIndices.Length, Gl.GL_UNSIGNED_SHORT, triangles.VertexIndices);
+			Gl.glDrawArrays(Gl.GL_TRIANGLES, 0, triangles.VertexIndices.Length);
 			
 			// Disable vertex array
 			Gl.glDisableClientState(Gl.GL_VERTEX_ARRAY);
@@ -130,7 +133,7 @@ namespace Battle
 			Gl.glNormalPointer(Gl.GL_FLOAT, 0, frames[firstFrame].Normals);
 			Gl.glColorPointer(3, Gl.GL_FLOAT, 0, frames[secondFrame].Vertices);
 			Gl.glTexCoordPointer(2, Gl.GL_FLOAT, 0, triangles.TexCoords);
-			Gl.glDrawElements(Gl.GL_TRIANGLES, triangles.VertexIndices.Length, Gl.GL_UNSIGNED_SHORT, triangles.VertexIndices);
+			Gl.glDrawArrays(Gl.GL_TRIANGLES, 0, triangles.VertexIndices.Length);
 			
 			// Disable vertex array
 			Gl.glDisableClientState(Gl.GL_VERTEX_ARRAY);
@@ -260,12 +263,12 @@ namespace Battle
 				for (int j = 0; j < 3; j ++)
 					vertexIndices[i * 3 + j] = reader.ReadUInt16();
 
-				// Read texture coordinates
+				// Read texture coordinates, each corner its own
 				for (int j = 0; j < 3; j ++)
 				{
 					ushort index = reader.ReadUInt16();
-					texCoords[vertexIndices[i * 3 + j] * 2] = coords[index].S;
-					texCoords[vertexIndices[i * 3 + j] * 2 + 1] = coords[index].T;
+					texCoords[(i * 3 + j) * 2] = coords[index].S;
+					texCoords[(i * 3 + j) * 2 + 1] = coords[index].T;
 				}
 			}
 		}

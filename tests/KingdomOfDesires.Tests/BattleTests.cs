@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Battle;
@@ -143,6 +144,56 @@ namespace KingdomOfDesires.Tests
 				Assert.True(knight.Position.X < 32 / 3 && knight.Position.Y < 32 / 3);
 			foreach (Actor outlaw in battle.Outlaws)
 				Assert.True(outlaw.Position.X >= 32 - 32 / 3 && outlaw.Position.Y >= 32 - 32 / 3);
+		}
+
+		[Fact]
+		public void EachCornerOfAModelsTrianglesKeepsItsVertexAndItsOwnTextureCoordinates()
+		{
+			string file = Path.GetTempFileName();
+			using (BinaryWriter writer = new BinaryWriter(File.Create(file)))
+			{
+				// header: texture 4x4, no skins, 4 vertices, 4 texture coordinates, 2 triangles, 1 frame, and the offsets
+				foreach (int value in new int[] { 844121161, 8, 4, 4, 0, 0, 4, 4, 2, 0, 1, 0, 64, 80, 104, 0 })
+					writer.Write(value);
+				foreach (short value in new short[] { 0, 0, 1, 1, 2, 2, 3, 3 })
+					writer.Write(value);
+				// the triangles share vertices 1 and 2, with other texture coordinates in each
+				foreach (ushort value in new ushort[] { 0, 1, 2, 0, 1, 2, 2, 1, 3, 3, 0, 1 })
+					writer.Write(value);
+				foreach (float value in new float[] { 1, 1, 1, 0, 0, 0 })        // scale and translation
+					writer.Write(value);
+				writer.Write(new byte[16]);
+				for (byte vertex = 0; vertex < 4; vertex++)
+					writer.Write(new byte[] { vertex, 0, 0, 0 });        // vertex n lies at x = n
+			}
+			Model model = new Model(file);
+			File.Delete(file);
+
+			float[] texCoords = Game.Field<Triangles>(model, "triangles").TexCoords;
+			float[] vertices = Game.Field<Frame[]>(model, "frames")[0].Vertices;
+			int[] vertexOf = { 0, 1, 2, 2, 1, 3 }, texCoordOf = { 0, 1, 2, 3, 0, 1 };
+			for (int corner = 0; corner < 6; corner++)
+			{
+				Assert.Equal(vertexOf[corner], vertices[corner * 3]);
+				Assert.Equal(texCoordOf[corner] / 4f, texCoords[corner * 2]);
+			}
+		}
+
+		[Fact]
+		public void AndAndOrOfTwoBitPlanesMakeANewPlaneAndLeaveBothAsTheyWere()
+		{
+			BitPlane first = new BitPlane(2), second = new BitPlane(2);
+			first[0, 0] = first[1, 0] = true;
+			second[1, 0] = second[0, 1] = true;
+
+			BitPlane and = first.And(second), or = first.Or(second);
+
+			Assert.True(and[1, 0] && !and[0, 0] && !and[0, 1]);
+			Assert.True(or[0, 0] && or[1, 0] && or[0, 1] && !or[1, 1]);
+			Assert.True(first[0, 0] && first[1, 0] && !first[0, 1]);
+			Assert.True(!second[0, 0] && second[1, 0] && second[0, 1]);
+			and[1, 1] = true;
+			Assert.False(first[1, 1] || or[1, 1]);
 		}
 
 		[Fact]

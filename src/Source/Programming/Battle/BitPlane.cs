@@ -43,14 +43,14 @@ namespace Battle
     public BitPlane And(BitPlane bitPlane)
     {
       BitPlane result = new BitPlane(width, height);
-      result.bitArray = bitArray.And(bitPlane.bitArray);
+      result.bitArray = (bitArray.Clone() as BitArray).And(bitPlane.bitArray);
       return result;
     }
     
     public BitPlane Or(BitPlane bitPlane)
     {
       BitPlane result = new BitPlane(width, height);
-      result.bitArray = bitArray.Or(bitPlane.bitArray);
+      result.bitArray = (bitArray.Clone() as BitArray).Or(bitPlane.bitArray);
       return result;
     }
     
