@@ -42,15 +42,15 @@ namespace Battle
     
     public BitPlane And(BitPlane bitPlane)
     {
-      BitPlane result = new BitPlane(width, height);
-      result.bitArray = (bitArray.Clone() as BitArray).And(bitPlane.bitArray);
+      BitPlane result = Copy();
+      result.bitArray.And(bitPlane.bitArray);
       return result;
     }
     
     public BitPlane Or(BitPlane bitPlane)
     {
-      BitPlane result = new BitPlane(width, height);
-      result.bitArray = (bitArray.Clone() as BitArray).Or(bitPlane.bitArray);
+      BitPlane result = Copy();
+      result.bitArray.Or(bitPlane.bitArray);
       return result;
     }
     
