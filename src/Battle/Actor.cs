@@ -49,7 +49,7 @@ namespace Battle
     /// </summary>
     public virtual void Advance()
     {
-      ActorAction prewState = state;
+      ActorAction previousState = state;
 
       if (actionProgress <= 1)
       {
@@ -73,7 +73,7 @@ namespace Battle
         animationProgress --;
       }
 
-      if (state != prewState)
+      if (state != previousState)
       {
         animationProgress = 0;
       }
@@ -305,7 +305,7 @@ namespace Battle
          */
         if (path != null)
         {
-          int leftPathCount = (int)Math.Round((double)(path.Count*2.0f/3));
+          int leftPathCount = (int)Math.Round(path.Count*2.0f/3);
           if (leftPathCount != path.Count)
           {
             path.RemoveRange(Path.Count - leftPathCount, leftPathCount);
@@ -421,7 +421,7 @@ namespace Battle
       Vector direction = new Vector(point.X - position.X, point.Y - position.Y, 0);
       direction.Normalize();
 
-      facingAngle = (int)(Math.Acos((double)direction.X)*180.0/Math.PI);
+      facingAngle = (int)(Math.Acos(direction.X)*180.0/Math.PI);
       if (direction.Y > 0)
       {
         facingAngle *= -1;
@@ -437,18 +437,18 @@ namespace Battle
     /// </returns>
     protected float ProcessPath()
     {
-      float distanceSquared = (float)Math.Sqrt((position.X - nextCell.X)*(position.X - nextCell.X) +
+      float ticks = (float)Math.Sqrt((position.X - nextCell.X)*(position.X - nextCell.X) +
         (position.Y - nextCell.Y)*(position.Y - nextCell.Y));
-      distanceSquared +=
+      ticks +=
         (battle.Terrain.HeightMap[nextCell.X, nextCell.Y] - battle.Terrain.HeightMap[position.X, position.Y])*20;
-      distanceSquared /= speed;
+      ticks /= speed;
 
-      distanceSquared *= 15;
+      ticks *= 15;
 
       // Minimum move tick (FPS)
-      distanceSquared = Math.Max(3, distanceSquared);
+      ticks = Math.Max(3, ticks);
 
-      return 1.0f/distanceSquared;
+      return 1.0f/ticks;
     }
 
     #endregion // Protected methods

@@ -270,7 +270,7 @@ namespace Battle
 			this.Text = "LandscapeGenerator v3.0";
 			this.TopMost = true;
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.MainFormClosing);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.BattleFormClosing);
 			((System.ComponentModel.ISupportInitialize)(this.timer)).EndInit();
 			this.ResumeLayout(false);
 
@@ -279,7 +279,7 @@ namespace Battle
 		/// <summary>
 		/// Called at closing of the form.
 		/// </summary>
-		private void MainFormClosing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void BattleFormClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			running = false;
 			Application.Idle -= new EventHandler(OnIdle);

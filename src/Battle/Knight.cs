@@ -58,8 +58,7 @@ namespace Battle
 					Outlaw target = battle.GetNearestTarget(this);
 					if (target != null)
 					{
-						Point point = target.NextCell;
-						if ((point.X - Position.X) * (target.NextCell.X - Position.X) + (target.NextCell.Y - Position.Y) * (target.NextCell.Y - Position.Y) < 6)
+						if ((target.NextCell.X - Position.X) * (target.NextCell.X - Position.X) + (target.NextCell.Y - Position.Y) * (target.NextCell.Y - Position.Y) < 6)
 							this.target = target;
 					}
 				}

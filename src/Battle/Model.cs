@@ -43,32 +43,32 @@ namespace Battle
 
 			// Size of texture
 			Point texSize = new Point(reader.ReadInt32(), reader.ReadInt32());
-			reader.ReadInt32(); // skin size
-			// Frame size
-			int frameCount = reader.ReadInt32();
-			int frameSize = reader.ReadInt32();
-			// Triangles
+			reader.ReadInt32(); // frame size
+			// Skins and vertices
+			int skinCount = reader.ReadInt32();
 			int vertexCount = reader.ReadInt32();
+			// Texture coordinates and triangles
+			int texCoordCount = reader.ReadInt32();
 			int triangleCount = reader.ReadInt32();
 			reader.ReadInt32(); // command count
-			// Animation
-			int animationCount = reader.ReadInt32();
+			// Frames
+			int frameCount = reader.ReadInt32();
 			int skinOffset = reader.ReadInt32();
 			int texCoordOffset = reader.ReadInt32();
 			int triangleOffset = reader.ReadInt32();
 			int frameOffset = reader.ReadInt32();
-			reader.ReadInt32(); // normal offset
+			reader.ReadInt32(); // command offset
 
 			// Read data
 			reader.BaseStream.Seek(skinOffset, SeekOrigin.Begin);
-			skins = new Skin[frameCount];
-			for (int i = 0; i < frameCount; i ++)
+			skins = new Skin[skinCount];
+			for (int i = 0; i < skinCount; i ++)
 				skins[i].Read(reader);
 
 			// Read texture coordinates
 			reader.BaseStream.Seek(texCoordOffset, SeekOrigin.Begin);
-			TexCoord[] coords = new TexCoord[vertexCount];
-			for (int i = 0; i < vertexCount; i ++)
+			TexCoord[] coords = new TexCoord[texCoordCount];
+			for (int i = 0; i < texCoordCount; i ++)
 				coords[i].Read(reader, texSize);
 
 			// Read triangles
@@ -78,10 +78,10 @@ namespace Battle
 			
 			// Read frames
 			reader.BaseStream.Seek(frameOffset, SeekOrigin.Begin);
-			frames = new Frame[animationCount];
-			for (int i = 0; i < animationCount; i ++)
+			frames = new Frame[frameCount];
+			for (int i = 0; i < frameCount; i ++)
 			{
-				frames[i].Read(reader, frameSize);
+				frames[i].Read(reader, vertexCount);
 				frames[i].SplitCorners(triangles.VertexIndices);
 			}
 

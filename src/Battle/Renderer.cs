@@ -237,8 +237,7 @@ namespace Battle
         /// </summary>
         private void MoveFocus(Rectangle clientRectangle)
         {
-            Point direction;
-            direction = new Point();
+            Point direction = new Point();
             if (mousePosition.X < 40)
             {
                 direction.X = +1;
@@ -272,9 +271,8 @@ namespace Battle
         {
             if (useShaders)
             {
-                const string name = "time";
                 Gl.glUseProgram(moodProgram);
-                int loc = Gl.glGetUniformLocationARB(moodProgram, name);
+                int loc = Gl.glGetUniformLocationARB(moodProgram, "time");
                 Gl.glUniform1f(loc, time);
                 Gl.glUseProgram(0);
             }
@@ -291,7 +289,7 @@ namespace Battle
             Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT); // clear the frame buffer
             Gl.glMatrixMode(Gl.GL_PROJECTION);
             Gl.glLoadIdentity(); // load identity matrix to the PROJECTION Matrix
-            Glu.gluPerspective(30, (float)clientRectangle.Width / (float)clientRectangle.Height, 0.1f, 10);
+            Glu.gluPerspective(30, (float)clientRectangle.Width / clientRectangle.Height, 0.1f, 10);
             Gl.glMatrixMode(Gl.GL_MODELVIEW);
             Gl.glLoadIdentity(); // load identity matrix to the Model View Matrix
             Gl.glTranslatef(0, -0.2f, -2.65f + zoom * 1.8f);
@@ -340,9 +338,7 @@ namespace Battle
             if (useShaders)
             {
                 Gl.glUseProgram(knightProgram);
-                string keyworrd= "knight";
-                
-                int loc = Gl.glGetUniformLocationARB(knightProgram, keyworrd);
+                int loc = Gl.glGetUniformLocationARB(knightProgram, "knight");
                 Gl.glUniform1i(loc, 0);
             }
             Gl.glBindTexture(Gl.GL_TEXTURE_2D, knightTexture);
@@ -360,11 +356,9 @@ namespace Battle
                 Gl.glActiveTexture(Gl.GL_TEXTURE1);
                 Gl.glBindTexture(Gl.GL_TEXTURE_2D, noiseTexture);
 
-                string name = "flame";
-                int loc = Gl.glGetUniformLocationARB(moodProgram, name);
+                int loc = Gl.glGetUniformLocationARB(moodProgram, "flame");
                 Gl.glUniform1i(loc, 0);
-                name = "noise";
-                loc = Gl.glGetUniformLocationARB(moodProgram, name);
+                loc = Gl.glGetUniformLocationARB(moodProgram, "noise");
                 Gl.glUniform1i(loc, 1);
                 RenderKnightMood();
 
@@ -401,8 +395,8 @@ namespace Battle
             Gl.glGetIntegerv(Gl.GL_VIEWPORT, viewport);
             Gl.glGetDoublev(Gl.GL_MODELVIEW_MATRIX, modelview);
             Gl.glGetDoublev(Gl.GL_PROJECTION_MATRIX, projection);
-            winX = (float)mousePosition.X;
-            winY = (float)viewport[3] - (float)mousePosition.Y - 1.0f;
+            winX = mousePosition.X;
+            winY = viewport[3] - mousePosition.Y - 1.0f;
             float[] depth = new float[1];
             Gl.glReadPixels(mousePosition.X, viewport[3] - mousePosition.Y - 1, 1, 1, Gl.GL_DEPTH_COMPONENT, Gl.GL_FLOAT, depth);
             winZ = depth[0];
@@ -411,12 +405,11 @@ namespace Battle
                 return new Point(-1, -1);
             }
             Glu.gluUnProject(winX, winY, winZ, modelview, projection, viewport, out posX, out posY, out posZ);
-            Point result = new Point
+            return new Point
                                {
                                    X = Math.Min(Math.Abs((int)((posX + 0.5f)*size + 0.5f)), size - 1),
                                    Y = Math.Min(Math.Abs((int)((posZ + 0.5f)*size + 0.5f)), size - 1)
                                };
-            return result;
         }
 
         /// <summary>
@@ -433,16 +426,16 @@ namespace Battle
                     Gl.glBegin(Gl.GL_TRIANGLE_STRIP);
                     Gl.glNormal3f(normals[i, j].X, normals[i, j].Y, normals[i, j].Z);
                     Gl.glTexCoord2f(i * 2f / size, j * 2f / size);
-                    Gl.glVertex3f((float)i / (float)size - 0.5f, heightMap[i, j], (float)j / (float)size - 0.5f);
+                    Gl.glVertex3f((float)i / size - 0.5f, heightMap[i, j], (float)j / size - 0.5f);
                     Gl.glNormal3f(normals[i + 1, j].X, normals[i + 1, j].Y, normals[i + 1, j].Z);
                     Gl.glTexCoord2f((i + 1) * 2f / size, j * 2f / size);
-                    Gl.glVertex3f((float)(i + 1) / (float)size - 0.5f, heightMap[i + 1, j], (float)j / (float)size - 0.5f);
+                    Gl.glVertex3f((float)(i + 1) / size - 0.5f, heightMap[i + 1, j], (float)j / size - 0.5f);
                     Gl.glNormal3f(normals[i, j + 1].X, normals[i, j + 1].Y, normals[i, j + 1].Z);
                     Gl.glTexCoord2f(i * 2f / size, (j + 1) * 2f / size);
-                    Gl.glVertex3f((float)i / (float)size - 0.5f, heightMap[i, j + 1], (float)(j + 1) / (float)size - 0.5f);
+                    Gl.glVertex3f((float)i / size - 0.5f, heightMap[i, j + 1], (float)(j + 1) / size - 0.5f);
                     Gl.glNormal3f(normals[i + 1, j + 1].X, normals[i + 1, j + 1].Y, normals[i + 1, j + 1].Z);
                     Gl.glTexCoord2f((i + 1) * 2f / size, (j + 1) * 2f / size);
-                    Gl.glVertex3f((float)(i + 1) / (float)size - 0.5f, heightMap[i + 1, j + 1], (float)(j + 1) / (float)size - 0.5f);
+                    Gl.glVertex3f((float)(i + 1) / size - 0.5f, heightMap[i + 1, j + 1], (float)(j + 1) / size - 0.5f);
                     Gl.glEnd();
                 }
             }
@@ -462,9 +455,9 @@ namespace Battle
             for (int i = 0; i < size; i++)
             {
                 Gl.glTexCoord2f(4f * i / size, 0);
-                Gl.glVertex3f((float)-0.5 + (float)i / (float)size, heightMap[i, 0], -0.5f);
+                Gl.glVertex3f((float)-0.5 + (float)i / size, heightMap[i, 0], -0.5f);
                 Gl.glTexCoord2f(4f * i / size, 0.2f);
-                Gl.glVertex3f((float)-0.5 + (float)i / (float)size, heightMap[i, 0] - 5f / size, -0.5f);
+                Gl.glVertex3f((float)-0.5 + (float)i / size, heightMap[i, 0] - 5f / size, -0.5f);
             }
             Gl.glEnd();
 
@@ -474,9 +467,9 @@ namespace Battle
             for (int i = 0; i < size; i++)
             {
                 Gl.glTexCoord2f(4f * i / size, 0);
-                Gl.glVertex3f((float)i / (float)size - 0.5f, heightMap[i, size - 1], 0.5f - 1f / size);
+                Gl.glVertex3f((float)i / size - 0.5f, heightMap[i, size - 1], 0.5f - 1f / size);
                 Gl.glTexCoord2f(4f * i / size, 0.2f);
-                Gl.glVertex3f((float)i / (float)size - 0.5f, heightMap[i, size - 1] - 5f / size, 0.5f - 1f / size);
+                Gl.glVertex3f((float)i / size - 0.5f, heightMap[i, size - 1] - 5f / size, 0.5f - 1f / size);
             }
             Gl.glEnd();
 
@@ -486,9 +479,9 @@ namespace Battle
             for (int i = 0; i < size; i++)
             {
                 Gl.glTexCoord2f(4f * i / size, 0);
-                Gl.glVertex3f(-0.5f, heightMap[0, i], -0.5f + (float)i / (float)size);
+                Gl.glVertex3f(-0.5f, heightMap[0, i], -0.5f + (float)i / size);
                 Gl.glTexCoord2f(4f * i / size, 0.2f);
-                Gl.glVertex3f(-0.5f, heightMap[0, i] - 5f / size, -0.5f + (float)i / (float)size);
+                Gl.glVertex3f(-0.5f, heightMap[0, i] - 5f / size, -0.5f + (float)i / size);
             }
             Gl.glEnd();
 
@@ -498,9 +491,9 @@ namespace Battle
             for (int i = 0; i < size; i++)
             {
                 Gl.glTexCoord2f(4f * i / size, 0);
-                Gl.glVertex3f(0.5f - 1f / size, heightMap[size - 1, i], -0.5f + (float)i / (float)size);
+                Gl.glVertex3f(0.5f - 1f / size, heightMap[size - 1, i], -0.5f + (float)i / size);
                 Gl.glTexCoord2f(4f * i / size, 0.2f);
-                Gl.glVertex3f(0.5f - 1f / size, heightMap[size - 1, i] - 5f / size, -0.5f + (float)i / (float)size);
+                Gl.glVertex3f(0.5f - 1f / size, heightMap[size - 1, i] - 5f / size, -0.5f + (float)i / size);
             }
             Gl.glEnd();
         }
@@ -549,25 +542,25 @@ namespace Battle
             Gl.glBegin(Gl.GL_LINE_STRIP);
             for (int x = firstPoint.X; x <= secondPoint.X; x++)
             {
-                Gl.glVertex3f((float)x / (float)size - 0.5f, heightMap[x, firstPoint.Y] + 0.1f / size, (float)firstPoint.Y / (float)size - 0.5f);
+                Gl.glVertex3f((float)x / size - 0.5f, heightMap[x, firstPoint.Y] + 0.1f / size, (float)firstPoint.Y / size - 0.5f);
             }
             Gl.glEnd();
             Gl.glBegin(Gl.GL_LINE_STRIP);
             for (int x = firstPoint.X; x <= secondPoint.X; x++)
             {
-                Gl.glVertex3f((float)x / (float)size - 0.5f, heightMap[x, secondPoint.Y] + 0.1f / size, (float)secondPoint.Y / (float)size - 0.5f);
+                Gl.glVertex3f((float)x / size - 0.5f, heightMap[x, secondPoint.Y] + 0.1f / size, (float)secondPoint.Y / size - 0.5f);
             }
             Gl.glEnd();
             Gl.glBegin(Gl.GL_LINE_STRIP);
             for (int y = firstPoint.Y; y <= secondPoint.Y; y++)
             {
-                Gl.glVertex3f((float)firstPoint.X / (float)size - 0.5f, heightMap[firstPoint.X, y] + 0.1f / size, (float)y / (float)size - 0.5f);
+                Gl.glVertex3f((float)firstPoint.X / size - 0.5f, heightMap[firstPoint.X, y] + 0.1f / size, (float)y / size - 0.5f);
             }
             Gl.glEnd();
             Gl.glBegin(Gl.GL_LINE_STRIP);
             for (int y = firstPoint.Y; y <= secondPoint.Y; y++)
             {
-                Gl.glVertex3f((float)secondPoint.X / (float)size - 0.5f, heightMap[secondPoint.X, y] + 0.1f / size, (float)y / (float)size - 0.5f);
+                Gl.glVertex3f((float)secondPoint.X / size - 0.5f, heightMap[secondPoint.X, y] + 0.1f / size, (float)y / size - 0.5f);
             }
             Gl.glEnd();
         }
@@ -585,7 +578,7 @@ namespace Battle
             float[,] heightMap = battle.Terrain.HeightMap;
 
             Gl.glPushMatrix();
-            Gl.glTranslatef((float)position.X / (float)size - 0.5f, heightMap[position.X, position.Y] + 0.5f / size, (float)position.Y / (float)size - 0.5f);
+            Gl.glTranslatef((float)position.X / size - 0.5f, heightMap[position.X, position.Y] + 0.5f / size, (float)position.Y / size - 0.5f);
             Gl.glRotatef(90, 1, 0, 0);
             Gl.glColor3f(red, green, blue);
             Glu.gluDisk(sphere, 0.6 / size, 1.0 / size, 6, 6);
@@ -611,7 +604,7 @@ namespace Battle
             float height = heightMap[firstPosition.X, firstPosition.Y] * (1 - mix) + heightMap[secondPosition.X, secondPosition.Y] * mix;
             
             Gl.glPushMatrix();
-            Gl.glTranslatef((float)position.X / size - 0.5f, height + 0.5f / size, (float)position.Y / size - 0.5f);
+            Gl.glTranslatef(position.X / size - 0.5f, height + 0.5f / size, position.Y / size - 0.5f);
             Gl.glRotatef(90, 1, 0, 0);
             Gl.glColor3f(red, green, blue);
             Glu.gluDisk(sphere, 0.6 / size, 1.0 / size, 6, 6);
@@ -631,21 +624,19 @@ namespace Battle
             int loc = 0;
             if (useShaders)
             {
-                const string name = "progress";
-                loc = Gl.glGetUniformLocationARB(knightProgram, name);
+                loc = Gl.glGetUniformLocationARB(knightProgram, "progress");
             }
             Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_DIFFUSE, new float[]{1, 1, 1, 1});
             foreach (Actor actor in actors)
             {
                 position = actor.Position;
-                PointF positionF;
-                positionF = new PointF();
+                PointF positionF = new PointF();
                 positionF.X = position.X + (actor.NextCell.X - position.X) * actor.ActionProgress;
                 positionF.Y = position.Y + (actor.NextCell.Y - position.Y) * actor.ActionProgress;
                 float height = heightMap[position.X, position.Y]*(1 - actor.ActionProgress) + heightMap[actor.NextCell.X, actor.NextCell.Y]*actor.ActionProgress;
 
                 Gl.glPushMatrix();
-                Gl.glTranslatef((float)positionF.X / size - 0.5f, height + 0.9f / size, (float)positionF.Y / size - 0.5f);
+                Gl.glTranslatef(positionF.X / size - 0.5f, height + 0.9f / size, positionF.Y / size - 0.5f);
                 Gl.glRotatef(-90, 1, 0, 0);
                 Gl.glRotatef(actor.FacingAngle - 90, 0, 0, 1);
                 Gl.glScalef(0.0002f, 0.0002f, 0.0002f);
@@ -669,14 +660,13 @@ namespace Battle
             foreach (Knight knight in battle.Knights)
             {
                 position = knight.Position;
-                PointF positionF;
-                positionF = new PointF();
+                PointF positionF = new PointF();
                 positionF.X = position.X + (knight.NextCell.X - position.X)*knight.ActionProgress;
                 positionF.Y = position.Y + (knight.NextCell.Y - position.Y)*knight.ActionProgress;
                 float height = heightMap[position.X, position.Y]*(1 - knight.ActionProgress) + heightMap[knight.NextCell.X, knight.NextCell.Y]*knight.ActionProgress;
 
                 Gl.glPushMatrix();
-                Gl.glTranslatef((float)positionF.X / size - 0.5f, height + 3f / size, (float)positionF.Y / size - 0.5f);
+                Gl.glTranslatef(positionF.X / size - 0.5f, height + 3f / size, positionF.Y / size - 0.5f);
                 switch (knight.Mood)
                 {
                     case KnightMood.Neutral:
@@ -716,14 +706,13 @@ namespace Battle
             foreach (Knight knight in battle.Knights)
             {
                 position = knight.Position;
-                PointF positionF;
-                positionF = new PointF();
+                PointF positionF = new PointF();
                 positionF.X = position.X + (knight.NextCell.X - position.X)*knight.ActionProgress;
                 positionF.Y = position.Y + (knight.NextCell.Y - position.Y)*knight.ActionProgress;
                 float height = heightMap[position.X, position.Y]*(1 - knight.ActionProgress) + heightMap[knight.NextCell.X, knight.NextCell.Y]*knight.ActionProgress;
 
                 Gl.glPushMatrix();
-                Gl.glTranslatef((float)positionF.X / size - 0.5f, height + 3f / size, (float)positionF.Y / size - 0.5f);
+                Gl.glTranslatef(positionF.X / size - 0.5f, height + 3f / size, positionF.Y / size - 0.5f);
                 switch (knight.Mood)
                 {
                     case KnightMood.Neutral:
