@@ -10,16 +10,16 @@ namespace ELBEFEN {
         private Rectangle destBody;
         private Rectangle[] destBuildings;
         private int[] buildings;
-        private int arg;
+        private int month;
         private Elements.Action action;
         private int count;
 
-        public AlterplanPopupW(int arg) {
-            this.arg = arg;
+        public AlterplanPopupW(int month) {
+            this.month = month;
             width = 56;
             count = 0;
             Init();
-            PopupClickEventHandler += new guiIntHandler(AlterplanPopupW_PopupClickEventHandler);
+            PopupClickEvent += new guiIntHandler(AlterplanPopupW_PopupClickEvent);
         }
 
         private void Init() {
@@ -51,9 +51,9 @@ namespace ELBEFEN {
             }           
             buildings[0] = -1;
             destBuildings = new Rectangle[buildings.Length];
-            this.destArea = new Rectangle(GUI.Current.Alterplanw.DestArea.X
-                + (GUI.Current.Alterplanw.DestArea.Height - width) / 2,
-                GUI.Current.Alterplanw.DestArea.Y + (GUI.Current.Alterplanw.DestArea.Height - 10 - destBuildings.Length * 40) / 2,
+            this.destArea = new Rectangle(GUI.Current.Alterplan.DestArea.X
+                + (GUI.Current.Alterplan.DestArea.Height - width) / 2,
+                GUI.Current.Alterplan.DestArea.Y + (GUI.Current.Alterplan.DestArea.Height - 10 - destBuildings.Length * 40) / 2,
                 width, 10 + destBuildings.Length * 40);
             this.destBody = new Rectangle(destArea.X + 4, destArea.Y + 4, destArea.Width - 8, destBuildings.Length * 40);
             destBuildings[0] = new Rectangle(destBody.X + 4, destBody.Y + 8, GUI.Current.bitmapNone.Width,
@@ -64,13 +64,13 @@ namespace ELBEFEN {
         }
 
         public override void Draw (Graphics g ) {
-            if ((arg >= 2) & (arg <= 4)) {
+            if ((month >= 2) & (month <= 4)) {
                 g.DrawImage(GUI.Current.bitmapSpring, destArea);
             }
-            else if ((arg >= 5) & (arg <= 7)) {
+            else if ((month >= 5) & (month <= 7)) {
                 g.DrawImage(GUI.Current.bitmapSummer, destArea);
             }
-            else if ((arg >= 8) & (arg <= 10)) {
+            else if ((month >= 8) & (month <= 10)) {
                 g.DrawImage(GUI.Current.bitmapAutumn, destArea);
             }
             else g.DrawImage(GUI.Current.bitmapWinter, destArea);
@@ -101,7 +101,7 @@ namespace ELBEFEN {
         }
 
         public override void Close() {
-            GUI.Current.Alterplanw.Popup = null;
+            GUI.Current.Alterplan.Popup = null;
             GUI.Current.Draw();
         }
 
@@ -112,16 +112,16 @@ namespace ELBEFEN {
         }
 
         #region events
-        public event guiIntHandler PopupClickEventHandler;
+        public event guiIntHandler PopupClickEvent;
         public event guiIntHandler MouseMoveEvent;
 
         public void OnMouseMoveEvent(int arg) {
             if (MouseMoveEvent != null)
                 MouseMoveEvent(arg);
         }
-        public void OnPopupClickEventHandler(int arg) {
-            if (PopupClickEventHandler != null)
-                PopupClickEventHandler(arg);
+        public void OnPopupClickEvent(int arg) {
+            if (PopupClickEvent != null)
+                PopupClickEvent(arg);
         }
         #endregion
        
@@ -129,35 +129,35 @@ namespace ELBEFEN {
             Close();
         }
 
-        void AlterplanPopupW_PopupClickEventHandler(int i) {
+        void AlterplanPopupW_PopupClickEvent(int i) {
             switch (buildings[i]) {
                 case -1:
                     action.Type = Activity.None;
-                    GUI.Current.Alterplanw.Actions[arg] = action;
+                    GUI.Current.Alterplan.Actions[month] = action;
                     this.Close();
                     break;
                 case 0:
                     action.Argument = "Mine";
                     action.Type = Activity.Working;
-                    GUI.Current.Alterplanw.Actions[arg] = action;
+                    GUI.Current.Alterplan.Actions[month] = action;
                     this.Close();
                     break;
                 case 1:
                     action.Argument = "Quarry";
                     action.Type = Activity.Working;
-                    GUI.Current.Alterplanw.Actions[arg] = action;
+                    GUI.Current.Alterplan.Actions[month] = action;
                     this.Close();
                     break;
                 case 2:
                      action.Argument = "Sawmill";
                     action.Type = Activity.Working;
-                    GUI.Current.Alterplanw.Actions[arg] = action;
+                    GUI.Current.Alterplan.Actions[month] = action;
                     this.Close();
                     break;
                 case 3:
                     action.Argument = "WinePress";
                     action.Type = Activity.Working;
-                    GUI.Current.Alterplanw.Actions[arg] = action;
+                    GUI.Current.Alterplan.Actions[month] = action;
                     this.Close();
                     break;
             }

@@ -69,8 +69,8 @@ namespace ELBEFEN {
             this.location = location;
             this.actions = actions;
             Init();            
-            AlterplaneClickEvent += new guiIntHandler(AlterplanW_AlterplaneClickEvent);
-            AlterplaneCloseEvent += new EventHandler(AlterplanW_AlterplaneCloseEvent);
+            AlterplanClickEvent += new guiIntHandler(AlterplanW_AlterplanClickEvent);
+            AlterplanCloseEvent += new EventHandler(AlterplanW_AlterplanCloseEvent);
             MouseMoveEvent += new guiIntHandler(AlterplanW_MouseMoveEvent);
             Control.FromHandle(GUI.Current.Handle).MouseDown += new MouseEventHandler(ClickEventHandler);
             Control.FromHandle(GUI.Current.Handle).MouseMove += new MouseEventHandler(MouseMoveEventHandler);
@@ -143,7 +143,7 @@ namespace ELBEFEN {
         }
 
         public override void Close() {
-            OnAlterplaneCloseEvent(EventArgs.Empty);
+            OnAlterplanCloseEvent(EventArgs.Empty);
         }
 
         private Image getImage(Elements.Action a, bool over) {
@@ -201,26 +201,26 @@ namespace ELBEFEN {
         }
 
         #region events
-        public event EventHandler AlterplaneCloseEvent;
-        public event guiIntHandler AlterplaneClickEvent;
+        public event EventHandler AlterplanCloseEvent;
+        public event guiIntHandler AlterplanClickEvent;
         public event guiIntHandler MouseMoveEvent;
 
         public void OnMouseMoveEvent(int arg) {
             if (MouseMoveEvent != null)
                 MouseMoveEvent(arg);
         }
-        public void OnAlterplaneCloseEvent(EventArgs arg) {
-            if (AlterplaneCloseEvent != null)
-                AlterplaneCloseEvent(this, arg);
+        public void OnAlterplanCloseEvent(EventArgs arg) {
+            if (AlterplanCloseEvent != null)
+                AlterplanCloseEvent(this, arg);
         }
 
         public void OnAlterplanClickEvent(int arg) {
-            if (AlterplaneClickEvent != null) {
-                AlterplaneClickEvent(arg);
+            if (AlterplanClickEvent != null) {
+                AlterplanClickEvent(arg);
             }
         }
         #endregion
-        void AlterplanW_AlterplaneClickEvent(int arg) {
+        void AlterplanW_AlterplanClickEvent(int arg) {
             if ((actions[arg].Type == Activity.None)||(actions[arg].Type == Activity.Working))
             try {
                 popup = new AlterplanPopupW(arg);
@@ -235,7 +235,7 @@ namespace ELBEFEN {
             }
         }
 
-        void AlterplanW_AlterplaneCloseEvent(object sender, EventArgs e) {
+        void AlterplanW_AlterplanCloseEvent(object sender, EventArgs e) {
             Control.FromHandle(GUI.Current.Handle).MouseDown -= new MouseEventHandler(ClickEventHandler);
             Control.FromHandle(GUI.Current.Handle).MouseMove -= new MouseEventHandler(MouseMoveEventHandler);
             GUI.Current.GuiStore[1] = null;
@@ -382,13 +382,13 @@ namespace ELBEFEN {
             if (destArea.Contains(new Point(args.X, args.Y))) {
                 if (destClose.Contains(new Point(args.X, args.Y))) {
                     AudioEngine.Play("Click");
-                    OnAlterplaneCloseEvent(EventArgs.Empty);
+                    OnAlterplanCloseEvent(EventArgs.Empty);
                 }
                 else if (popup != null) {
                     for (int i = 0; i < popup.DestBuildings.Length; i++)
                         if (popup.DestBuildings[i].Contains(new Point(args.X, args.Y))) {
                             AudioEngine.Play("Click");
-                            popup.OnPopupClickEventHandler(i);
+                            popup.OnPopupClickEvent(i);
                             break;
                         }
                 }

@@ -660,7 +660,7 @@ namespace ELBEFEN
         {
             if (guiStore[2] != null)
                 (guiStore[2] as IGui).Close();
-            guiStore[2] = new NameDiaglog(new Point(System.Windows.Forms.Control.FromHandle(handle).ClientRectangle.Width / 2 - 104, System.Windows.Forms.Control.FromHandle(handle).ClientRectangle.Height / 2));
+            guiStore[2] = new NameDialog(new Point(System.Windows.Forms.Control.FromHandle(handle).ClientRectangle.Width / 2 - 104, System.Windows.Forms.Control.FromHandle(handle).ClientRectangle.Height / 2));
             Draw();
         }
 
@@ -934,7 +934,7 @@ namespace ELBEFEN
             get { return messagew; }
             set { messagew = value; }
         }
-        public AlterplanW Alterplanw
+        public AlterplanW Alterplan
         {
             get
             {
@@ -946,7 +946,7 @@ namespace ELBEFEN
 
         private void GUI_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            if (Alterplanw == null && Menu == null && Message != null && Message.DestReply == null)
+            if (Alterplan == null && Menu == null && Message != null && Message.DestReply == null)
             {
                 if (e.KeyChar == '\r')
                 {
@@ -955,7 +955,7 @@ namespace ELBEFEN
             }
             if (Hud != null)
             {
-                if (Alterplanw == null && Menu == null)
+                if (Alterplan == null && Menu == null)
                 {
                     if (e.KeyChar == 'e')
                         Current.Hud.EndTurn.OnHUDEndTurnClickEvent(EventArgs.Empty);

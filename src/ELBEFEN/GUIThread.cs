@@ -126,7 +126,7 @@ namespace ELBEFEN
 		/// </summary>
 		public static void StartWorld()
 		{
-			Thread th = new Thread(new ThreadStart(Main1));
+			Thread th = new Thread(new ThreadStart(Run));
 			th.IsBackground = true;
 			th.Start();
 		}
@@ -144,7 +144,7 @@ namespace ELBEFEN
 			}
 			else
 			{
-				Thread th = new Thread(new ThreadStart(Main1));
+				Thread th = new Thread(new ThreadStart(Run));
 				IShellThread.fileName = fileName;
 				load = true;
 				th.IsBackground = true;
@@ -155,7 +155,7 @@ namespace ELBEFEN
 		/// <summary>
 		/// Runs the world until it is stopped.
 		/// </summary>
-		private static void Main1()
+		private static void Run()
 		{
 			currentThread = Thread.CurrentThread;
             IShellThread shell = new IShellThread();

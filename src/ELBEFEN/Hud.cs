@@ -18,7 +18,7 @@ namespace ELBEFEN
 
 
         private GlobalArea		 global;
-        private CurrentMaronArea currentManor;
+        private CurrentManorArea currentManor;
 		private WeatherDateArea  weatherDate;
 		private EndTurnArea		 endTurn;
 		#endregion
@@ -34,7 +34,7 @@ namespace ELBEFEN
 			width = 170;
 			height = 476;
 			global = new GlobalArea(new Point(location.X + 4, location.Y + 4));
-			currentManor = new CurrentMaronArea(new Point(location.X + 4, global.DestArea.Bottom + 2));
+			currentManor = new CurrentManorArea(new Point(location.X + 4, global.DestArea.Bottom + 2));
 			weatherDate = new WeatherDateArea(new Point(location.X + 4, currentManor.DestArea.Bottom + 2));
 			endTurn = new EndTurnArea(new Point(location.X + 4, weatherDate.DestArea.Bottom + 2));
 			Init();
@@ -64,8 +64,6 @@ namespace ELBEFEN
 		/// </summary>
 		public override void Close()
 		{
-			Rectangle r = DestArea;
-			Rectangle er = new Rectangle(r.X, DestArea.Y, DestArea.Width + 2, DestArea.Height + 2);
 			Control.FromHandle(GUI.Current.Handle).MouseDown -= new MouseEventHandler(ClickEventHandler);
 			Control.FromHandle(GUI.Current.Handle).MouseMove -= new MouseEventHandler(MouseMoveEventHandler);
 			GUI.Current.Draw();
@@ -90,7 +88,7 @@ namespace ELBEFEN
 		/// <summary>
 		/// Current manor area of HUD.
 		/// </summary>
-		public CurrentMaronArea CurrentManor
+		public CurrentManorArea CurrentManor
 		{
 			get{return currentManor;}
 		}
@@ -146,32 +144,28 @@ namespace ELBEFEN
 		{
 			if(!(GUI.Current.GuiStore[1] is AlterplanW) && !(GUI.Current.GuiStore[1] is Menu) && GUI.Current.Message == null && destArea.Contains(new Point(args.X, args.Y)))
 			{
-				Rectangle r  = currentManor.DestBuildings;
-				if(r.Contains(new Point(args.X, args.Y)))
+				if(currentManor.DestBuildings.Contains(new Point(args.X, args.Y)))
 				{
 					Elements.AudioEngine.Play("Click");
 					CurrentManor.OnHUDBuildClickEvent(EventArgs.Empty);
 				}
 				else
 				{
-					Rectangle r1  = currentManor.DestTaxes;
-					if(r1.Contains(new Point(args.X, args.Y)))
+					if(currentManor.DestTaxes.Contains(new Point(args.X, args.Y)))
 					{
 						Elements.AudioEngine.Play("Click");
 						CurrentManor.OnHUDTaxesClickEvent(EventArgs.Empty);
 					}
 					else
 					{
-						Rectangle r2  = currentManor.DestWarehouse;
-						if(r2.Contains(new Point(args.X, args.Y)))
+						if(currentManor.DestWarehouse.Contains(new Point(args.X, args.Y)))
 						{
 							Elements.AudioEngine.Play("Click");
 							CurrentManor.OnHUDWarehouseClickEvent(EventArgs.Empty);
 						}
 						else
 						{
-							Rectangle r3  = endTurn.DestEndTurn;
-							if(r3.Contains(new Point(args.X, args.Y)))
+							if(endTurn.DestEndTurn.Contains(new Point(args.X, args.Y)))
 							{
 								Elements.AudioEngine.Play("Click");
 								EndTurn.OnHUDEndTurnClickEvent(EventArgs.Empty);
@@ -200,8 +194,7 @@ namespace ELBEFEN
 			if(IShellThread.IsEndTurn || (GUI.Current.GuiStore[1] is AlterplanW) || (GUI.Current.GuiStore[1] is Menu) || GUI.Current.Message != null)
 				return;
 
-			Rectangle r  = currentManor.DestBuildings;
-			if(r.Contains(e.X,e.Y))
+			if(currentManor.DestBuildings.Contains(e.X,e.Y))
 			{
 				if(!currentManor.Over[0])
 					currentManor.OnMouseMoveEvent(1);
@@ -211,8 +204,7 @@ namespace ELBEFEN
 				if(currentManor.Over[0])
 					currentManor.OnMouseMoveEvent(0);
 			}		
-			Rectangle r1  = currentManor.DestTaxes;
-			if(r1.Contains(e.X,e.Y))
+			if(currentManor.DestTaxes.Contains(e.X,e.Y))
 			{
 				if(!currentManor.Over[1])
 					currentManor.OnMouseMoveEvent(11);
@@ -222,8 +214,7 @@ namespace ELBEFEN
 				if(currentManor.Over[1])
 					currentManor.OnMouseMoveEvent(10);
 			}
-			Rectangle r2  = currentManor.DestWarehouse;
-			if(r2.Contains(e.X,e.Y))
+			if(currentManor.DestWarehouse.Contains(e.X,e.Y))
 			{
 				if(!currentManor.Over[2])
 					currentManor.OnMouseMoveEvent(21);
@@ -233,8 +224,7 @@ namespace ELBEFEN
 				if(currentManor.Over[2])
 					currentManor.OnMouseMoveEvent(20);
 			}
-			Rectangle r3  = endTurn.DestEndTurn;
-			if(r3.Contains(e.X,e.Y))
+			if(endTurn.DestEndTurn.Contains(e.X,e.Y))
 			{
 				if(!endTurn.Over[0])
 					endTurn.OnMouseMoveEvent(1);

@@ -10,8 +10,6 @@ namespace ELBEFEN
 	{
 		private void LoadW_CancelClickEvent()
 		{
-			Rectangle local1 = this.DestArea; 
-			Rectangle destination = new Rectangle(local1.X, local1.Y, local1.Width + 2, local1.Height + 2);
 			Control myForm = Control.FromHandle(GUI.Current.Handle);
 			
 			myForm.MouseDown -= new MouseEventHandler(this.ClickEventHandler);
@@ -80,18 +78,18 @@ namespace ELBEFEN
 				case(2):			// arrow up
 					if(arg%10 == 0)
 					{over[2] = false;			// out
-					GUI.Current.Draw(destScrollu);}
+					GUI.Current.Draw(destScrollUp);}
 					else
 					{over[2] = true;			// on
-					GUI.Current.Draw(destScrollu);}
+					GUI.Current.Draw(destScrollUp);}
 					break;
 				case(3):			// arrow down
 					if(arg%10 == 0)
 					{over[3] = false;			// out
-					GUI.Current.Draw(destScrolld);}
+					GUI.Current.Draw(destScrollDown);}
 					else
 					{over[3] = true;			// on
-					GUI.Current.Draw(destScrolld);}
+					GUI.Current.Draw(destScrollDown);}
 					break;
 				case(4):			// list 0
 					if(arg%10 == 0)

@@ -5,7 +5,7 @@ namespace ELBEFEN
 {
 	public partial class LoadMainW : IGui
 	{
-		private string describtion = "Please choose the file name";
+		private string description = "Please choose the file name";
 		private const string path = "save/";
 		private const string pattern = "*.sav*";
 		private Point location;
@@ -25,8 +25,8 @@ namespace ELBEFEN
 		private Rectangle destButton2;					// cancel button
 
 		private Rectangle destScroll;					// scroll
-		private Rectangle destScrollu;					// scroll up arrow
-		private Rectangle destScrolld;					// scroll down arrow
+		private Rectangle destScrollUp;					// scroll up arrow
+		private Rectangle destScrollDown;					// scroll down arrow
 		private Rectangle[] destFileList;				// five file list
 
 		public LoadMainW(Point p)
@@ -36,7 +36,7 @@ namespace ELBEFEN
 			height = 168;
 
 			LoadList();
-			CaclDestRectangles();
+			CalcDestRectangles();
 
 			CancelClickEvent += new guiEmptyHandler(LoadW_CancelClickEvent);
 			ListClickEvent += new guiIntHandler(LoadW_ListClickEvent);
@@ -56,7 +56,7 @@ namespace ELBEFEN
 			fileList = SaveFolder.Files(path, pattern);
 		}
 
-		private void CaclDestRectangles()
+		private void CalcDestRectangles()
 		{
 			destArea = new Rectangle(location.X, location.Y, width, height);
 			destBody = new Rectangle(destArea.X+4, destArea.Y+4, destArea.Width-8, destArea.Height-32);
@@ -67,8 +67,8 @@ namespace ELBEFEN
 			destScroll = new Rectangle(destList.Right - GUI.Current.bitmapArrow1.Width, destList.Y, GUI.Current.bitmapArrow1.Width, destList.Height);
 			for(int i=0;i<5;i++)
 				destFileList[i] = new Rectangle(destList.X, destList.Y + 16*i, destList.Width - destScroll.Width, 16);
-			destScrollu = new Rectangle(destScroll.X, destScroll.Y, GUI.Current.bitmapArrow1.Width, GUI.Current.bitmapArrow1.Height);
-			destScrolld = new Rectangle(destScroll.X, destScroll.Bottom - GUI.Current.bitmapArrow0.Height, GUI.Current.bitmapArrow0.Width, GUI.Current.bitmapArrow0.Height);
+			destScrollUp = new Rectangle(destScroll.X, destScroll.Y, GUI.Current.bitmapArrow1.Width, GUI.Current.bitmapArrow1.Height);
+			destScrollDown = new Rectangle(destScroll.X, destScroll.Bottom - GUI.Current.bitmapArrow0.Height, GUI.Current.bitmapArrow0.Width, GUI.Current.bitmapArrow0.Height);
 			destButton = new Rectangle(destBody.X + destBody.Width/4 - 40, destBody.Bottom + 4, 80, 20);
 			destButton2 = new Rectangle(destBody.X + 3*destBody.Width/4 - 40, destBody.Bottom + 4, 80, 20);
 		}
@@ -89,13 +89,13 @@ namespace ELBEFEN
 			else
 				g.DrawImage(GUI.Current.bitmapBuySellButton, destButton);
 			if(over[2])
-				g.DrawImage(GUI.Current.bitmapArrow1Over, destScrollu);
+				g.DrawImage(GUI.Current.bitmapArrow1Over, destScrollUp);
 			else
-				g.DrawImage(GUI.Current.bitmapArrow1, destScrollu);
+				g.DrawImage(GUI.Current.bitmapArrow1, destScrollUp);
 			if(over[3])
-				g.DrawImage(GUI.Current.bitmapArrow0Over, destScrolld);
+				g.DrawImage(GUI.Current.bitmapArrow0Over, destScrollDown);
 			else
-				g.DrawImage(GUI.Current.bitmapArrow0, destScrolld);
+				g.DrawImage(GUI.Current.bitmapArrow0, destScrollDown);
 
 			for(int i=0;i<5;i++)
 				if(over[4+i])
@@ -107,23 +107,21 @@ namespace ELBEFEN
 			g.DrawRectangle(Pens.Black, destFile);
 			g.DrawRectangle(Pens.Black, destList);
 			g.DrawRectangle(Pens.Black, destScroll);
-			g.DrawRectangle(Pens.Black, destScrollu);
-			g.DrawRectangle(Pens.Black, destScrolld);
+			g.DrawRectangle(Pens.Black, destScrollUp);
+			g.DrawRectangle(Pens.Black, destScrollDown);
 			g.DrawRectangle(Pens.Black, destButton);
 			g.DrawRectangle(Pens.Black, destButton2);
 			for(int i=0;i<5;i++)
 				if(i < fileList.Length)
 					g.DrawString(fileList[i+index], GUI.Current.fontSmall, Brushes.Black, destFileList[i]);
 
-			g.DrawString(describtion, GUI.Current.fontSmall, Brushes.Black, destDescription);
+			g.DrawString(description, GUI.Current.fontSmall, Brushes.Black, destDescription);
 			g.DrawString(fileName + "|", GUI.Current.fontSmall, Brushes.Black, destFile);
 			g.DrawString("Load", GUI.Current.fontTitles, Brushes.Black, new Rectangle(destButton.X + (destButton.Width - (int)g.MeasureString("Load", GUI.Current.fontTitles).Width)/2, destButton.Y, destButton.Width, destButton.Height));
 			g.DrawString("Cancel", GUI.Current.fontTitles, Brushes.Black, new Rectangle(destButton2.X + (destButton2.Width - (int)g.MeasureString("Cancel", GUI.Current.fontTitles).Width)/2, destButton2.Y, destButton2.Width, destButton2.Height));
 		}
 		public override void Close()
 		{
-			Rectangle local1 = this.DestArea; 
-			Rectangle destination = new Rectangle(local1.X, local1.Y, local1.Width + 2, local1.Height + 2);
 			Control myForm = Control.FromHandle(GUI.Current.Handle);
 			
 			myForm.MouseDown -= new MouseEventHandler(this.ClickEventHandler);
@@ -141,8 +139,8 @@ namespace ELBEFEN
 			get
 			{
 				Rectangle[] arrow = new Rectangle[2];
-				arrow[0] = destScrollu;
-				arrow[1] = destScrolld;
+				arrow[0] = destScrollUp;
+				arrow[1] = destScrollDown;
 				return arrow;
 			}
 		}

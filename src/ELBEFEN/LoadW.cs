@@ -57,14 +57,14 @@ namespace ELBEFEN
 
 				//scrollbar
 				if(over[2])
-					g.DrawImage(GUI.Current.bitmapArrow1Over, this.destScrollu);
+					g.DrawImage(GUI.Current.bitmapArrow1Over, this.destScrollUp);
 				else
-					g.DrawImage(GUI.Current.bitmapArrow1, this.destScrollu);
+					g.DrawImage(GUI.Current.bitmapArrow1, this.destScrollUp);
 
 				if(over[3])
-					g.DrawImage(GUI.Current.bitmapArrow0Over, this.destScrolld);
+					g.DrawImage(GUI.Current.bitmapArrow0Over, this.destScrollDown);
 				else
-					g.DrawImage(GUI.Current.bitmapArrow0, this.destScrolld);
+					g.DrawImage(GUI.Current.bitmapArrow0, this.destScrollDown);
 
 				//filelist
 				for(int i = 0; i < 5; i++)
@@ -79,8 +79,8 @@ namespace ELBEFEN
 				g.DrawRectangle(Pens.Black, destFile);
 				g.DrawRectangle(Pens.Black, destList);
 				g.DrawRectangle(Pens.Black, destScroll);
-				g.DrawRectangle(Pens.Black, destScrollu);
-				g.DrawRectangle(Pens.Black, destScrolld);
+				g.DrawRectangle(Pens.Black, destScrollUp);
+				g.DrawRectangle(Pens.Black, destScrollDown);
 				g.DrawRectangle(Pens.Black, destButton);
 				
 				for(int i = 0; i < 5; i++)
@@ -96,7 +96,7 @@ namespace ELBEFEN
 					Brushes.Black,
 					destTitle);					
 
-				g.DrawString(this.sDescribtion,
+				g.DrawString(this.sDescription,
 					GUI.Current.fontSmall,
 					Brushes.Black,
 					this.destDescription);
@@ -123,11 +123,11 @@ namespace ELBEFEN
 		private int width;
 		private int height;
 		//indicates wether the cursor is over a interactive part of the window
-		//[0] is close; [1] is load; [2] is scollu; [3] is scrolld; [4-8] is element 0-4
+		//[0] is close; [1] is load; [2] is scroll up; [3] is scroll down; [4-8] is element 0-4
 		private bool[] over;
 		private string[] fileList;
 		private string fileName;
-		private string sDescribtion = "Please choose the file name";
+		private string sDescription = "Please choose the file name";
 
 		//Destination-rectangles
 		private Rectangle destArea;
@@ -140,8 +140,8 @@ namespace ELBEFEN
 		private Rectangle destButton;
 		private Rectangle[] destFileList;
 		private Rectangle destScroll;
-		private Rectangle destScrollu;
-		private Rectangle destScrolld;
+		private Rectangle destScrollUp;
+		private Rectangle destScrollDown;
 		
 		
 		public bool[] Over
@@ -172,8 +172,8 @@ namespace ELBEFEN
 		public Rectangle[] DestScroll
 		{
 			get{ Rectangle[] r = new Rectangle[2];
-				 r[0] = this.destScrollu;
-				 r[1] = this.destScrolld;
+				 r[0] = this.destScrollUp;
+				 r[1] = this.destScrollDown;
 				 return r;}
 		}
 
@@ -282,7 +282,7 @@ namespace ELBEFEN
 
 		/// <summary>
 		/// the first digit indictaes with element has been changed
-		/// 0|1...[0] is close; [1] is load; [2] is scollu; [3] is scrolld; 
+		/// 0|1...[0] is close; [1] is load; [2] is scroll up; [3] is scroll down; 
 		/// [4-8] is element 0-4
 		/// the second digit indicates whether the mouse is over or not
 		/// 1|0...the mouse is over; 0|0...the mouse isnt over
@@ -320,24 +320,24 @@ namespace ELBEFEN
 					if(arg%10 != 0)
 					{
 						over[2] = true;
-						GUI.Current.Draw(this.destScrollu);
+						GUI.Current.Draw(this.destScrollUp);
 					}
 					else
 					{
 						over[2] = false;
-						GUI.Current.Draw(this.destScrollu);
+						GUI.Current.Draw(this.destScrollUp);
 					}
 					break;
 				case 3:
 					if(arg%10 != 0)
 					{
 						over[3] = true;
-						GUI.Current.Draw(this.destScrolld);
+						GUI.Current.Draw(this.destScrollDown);
 					}
 					else
 					{
 						over[3] = false;
-						GUI.Current.Draw(this.destScrolld);
+						GUI.Current.Draw(this.destScrollDown);
 					}
 					break;
 				case 4:
@@ -415,7 +415,7 @@ namespace ELBEFEN
 			over = new bool[9];
 			
 			this.LoadList();
-			this.CaclDestRectangles();
+			this.CalcDestRectangles();
 
 			this.CloseClickEvent += new guiEmptyHandler(LoadW_CloseClickEvent);
 			this.ListClickEvent += new guiIntHandler(LoadW_ListClickEvent);
@@ -434,7 +434,7 @@ namespace ELBEFEN
 		}
 
 		//calculates the destination rectangles
-		private void CaclDestRectangles()
+		private void CalcDestRectangles()
 		{
 			
 			destArea = new Rectangle(
@@ -474,8 +474,8 @@ namespace ELBEFEN
 						this.destList.Y + 16*i, this.destList.Width - destScroll.Width, 16);
 			}
 
-			destScrollu = new Rectangle(destScroll.X, destScroll.Y, GUI.Current.bitmapArrow1.Width, GUI.Current.bitmapArrow1.Height);
-			destScrolld = new Rectangle(destScroll.X, destScroll.Bottom - GUI.Current.bitmapArrow0.Height, GUI.Current.bitmapArrow0.Width, GUI.Current.bitmapArrow0.Height);
+			destScrollUp = new Rectangle(destScroll.X, destScroll.Y, GUI.Current.bitmapArrow1.Width, GUI.Current.bitmapArrow1.Height);
+			destScrollDown = new Rectangle(destScroll.X, destScroll.Bottom - GUI.Current.bitmapArrow0.Height, GUI.Current.bitmapArrow0.Width, GUI.Current.bitmapArrow0.Height);
 			
 			this.destButton = new Rectangle(this.destBody.X, this.destBody.Bottom + 4, this.destBody.Width, 16);
 		}

@@ -21,7 +21,7 @@ namespace ELBEFEN
 			location   = p;
             over       = new bool[4];
             
-            CaclDestRectangles();
+            CalcDestRectangles();
 
             QuitClickEvent += new guiEmptyHandler(Menu_QuitClickEvent);
             ReturnClickEvent += new guiEmptyHandler(Menu_ReturnClickEvent);
@@ -33,7 +33,7 @@ namespace ELBEFEN
         }
 
         #region Private methods
-        private void CaclDestRectangles()
+        private void CalcDestRectangles()
         {
             destArea = new Rectangle(location.X, location.Y, width, height);
             destBody = new Rectangle(destArea.X + 4, destArea.Y + 4, destArea.Width - 8, destArea.Height - 8);

@@ -198,17 +198,17 @@ namespace ELBEFEN
 			string[] lines = text.Split('\n');
 			destReplyVariants = new Rectangle[replyVariants.Length];
 			destListIcon = new Rectangle[replyVariants.Length];
-			int maxLength = getMaxLength(lines);
-			int maxReplyLength = getMaxLength(replyVariants);
+			int longest = indexOfLongest(lines);
+			int longestReply = indexOfLongest(replyVariants);
 			int textWidth;
-			if (lines[maxLength].Length > replyVariants[maxReplyLength].Length)
+			if (lines[longest].Length > replyVariants[longestReply].Length)
 			{
-				SizeF lineSize = graphics.MeasureString(lines[maxLength], GUI.Current.fontSmall);
+				SizeF lineSize = graphics.MeasureString(lines[longest], GUI.Current.fontSmall);
 				textWidth = (int)lineSize.Width;
 			}
 			else
 			{
-				SizeF replySize = graphics.MeasureString(replyVariants[maxReplyLength], GUI.Current.fontSmall);
+				SizeF replySize = graphics.MeasureString(replyVariants[longestReply], GUI.Current.fontSmall);
 				textWidth = (int)replySize.Width;
 			}
 			int textHeight = ((int)GUI.Current.fontSmall.GetHeight() + 4) * lines.Length + 5;
@@ -225,7 +225,7 @@ namespace ELBEFEN
 			}
 			for (int i = 0; i < replyVariants.Length; i++)
 			{
-				int x = destArea.X + (int)(destArea.Width - graphics.MeasureString(replyVariants[getMaxLength(replyVariants)], GUI.Current.fontSmall).Width) / 2;
+				int x = destArea.X + (int)(destArea.Width - graphics.MeasureString(replyVariants[indexOfLongest(replyVariants)], GUI.Current.fontSmall).Width) / 2;
 				int y = destArea.Y + GUI.Current.bitmapMT.Height + 16 + textHeight + 16 + GUI.Current.fontSmall.Height * i;
 				int width = (int)graphics.MeasureString(replyVariants[i], GUI.Current.fontSmall).Width + GUI.Current.listIcon.Width;
 				SizeF variantSize = graphics.MeasureString(replyVariants[i], GUI.Current.fontSmall);
@@ -247,9 +247,9 @@ namespace ELBEFEN
 				text = formatMessage(text, 10);
 			}
 			this.message = text;
-			int maxLength = getMaxLength(text.Split('\n'));
+			int longest = indexOfLongest(text.Split('\n'));
 			destArea = new Rectangle(location, new Size(0, 0));
-			int width = (int)graphics.MeasureString(text.Split('\n')[maxLength], GUI.Current.fontSmall).Width;
+			int width = (int)graphics.MeasureString(text.Split('\n')[longest], GUI.Current.fontSmall).Width;
 			int textHeight = ((int)GUI.Current.fontSmall.GetHeight() + 4) * text.Split('\n').Length + 5;
 			destArea.Height = GUI.Current.bitmapMT.Height * 2 + 16 + textHeight + GUI.Current.bitmapMessageClose.Height;
 			destArea.Width = GUI.Current.bitmapML.Width * 2 + width + 4;
@@ -306,7 +306,7 @@ namespace ELBEFEN
 			return text;
 		}
 
-		private int getMaxLength(string[] msg)
+		private int indexOfLongest(string[] msg)
 		{
 			int maxLength = 0;
 			int index = 0;

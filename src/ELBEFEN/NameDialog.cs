@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace ELBEFEN
 {
-    public class NameDiaglog : IGui
+    public class NameDialog : IGui
     {
         Point location;
         int width;
@@ -17,7 +17,7 @@ namespace ELBEFEN
         Rectangle destArea, destBody, destName, destDescription;
         string sDescription = "Please enter the name";
 
-        public NameDiaglog(Point p)
+        public NameDialog(Point p)
         {
             location = p;
             this.width = 200;
@@ -25,10 +25,10 @@ namespace ELBEFEN
 
             over = new bool[2];
             Init();            
-            KeyPressedEvent += new guiCharHandler(NameDiaglog_KeyPressedEvent);
-            MouseOverEvent += new guiIntHandler(NameDiaglog_MouseOverEvent);
-            AcceptClickEvent += new guiEmptyHandler(NameDiaglog_AcceptClickEvent);
-            CancelClickEvent += new guiEmptyHandler(NameDiaglog_CancelClickEvent);
+            KeyPressedEvent += new guiCharHandler(NameDialog_KeyPressedEvent);
+            MouseOverEvent += new guiIntHandler(NameDialog_MouseOverEvent);
+            AcceptClickEvent += new guiEmptyHandler(NameDialog_AcceptClickEvent);
+            CancelClickEvent += new guiEmptyHandler(NameDialog_CancelClickEvent);
 
             System.Windows.Forms.Form parentForm = (System.Windows.Forms.Form)(System.Windows.Forms.Control.FromHandle(GUI.Current.Handle));
             parentForm.MouseDown += new System.Windows.Forms.MouseEventHandler(ClickEventHandler);
@@ -181,7 +181,7 @@ namespace ELBEFEN
         #endregion
 
         #region event functions
-        void NameDiaglog_KeyPressedEvent(char arg)
+        void NameDialog_KeyPressedEvent(char arg)
         {
             switch (arg)
             {
@@ -214,7 +214,7 @@ namespace ELBEFEN
             GUI.Current.Draw(destName);
         }
 
-        void NameDiaglog_MouseOverEvent(int arg)
+        void NameDialog_MouseOverEvent(int arg)
         {
             switch (arg)
             {
@@ -237,7 +237,7 @@ namespace ELBEFEN
             }
         }
 
-        void NameDiaglog_AcceptClickEvent()
+        void NameDialog_AcceptClickEvent()
         {
             if (name != null && name.Length > 0)
             {
@@ -252,7 +252,7 @@ namespace ELBEFEN
         }
 
 
-        void NameDiaglog_CancelClickEvent()
+        void NameDialog_CancelClickEvent()
         {
             System.Windows.Forms.Form parentForm = (System.Windows.Forms.Form)(System.Windows.Forms.Control.FromHandle(GUI.Current.Handle));
             parentForm.MouseDown -= new System.Windows.Forms.MouseEventHandler(ClickEventHandler);

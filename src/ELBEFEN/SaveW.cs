@@ -24,10 +24,10 @@ namespace ELBEFEN
 		private Rectangle			destFile;
 		private Rectangle			destButton;
 		private Rectangle			destScroll;
-		private Rectangle			destScrollu;
-		private Rectangle			destScrolld;
+		private Rectangle			destScrollUp;
+		private Rectangle			destScrollDown;
 		private Rectangle[]			destFileList;
-		private string				sDescribtion = "Please enter the file name";
+		private string				sDescription = "Please enter the file name";
 
 		public SaveW(Point p)
 		{
@@ -37,7 +37,7 @@ namespace ELBEFEN
 			height = 184;
 			over = new bool[9];
 			LoadList();
-			CaclDestRectangles();
+			CalcDestRectangles();
 			//Binding events
 			CloseClickEvent += new guiEmptyHandler(SaveW_CloseClickEvent);
 			KeyPressedEvent += new guiCharHandler(SaveW_KeyPressedEvent);
@@ -55,7 +55,7 @@ namespace ELBEFEN
 			fileList = SaveFolder.Files(path, pattern);
 		}
 		//Calculates all areas to be printed
-		private void CaclDestRectangles()
+		private void CalcDestRectangles()
 		{
 			destArea = new Rectangle(location.X,location.Y,width,height);
 			destTitle = new Rectangle(destArea.X,destArea.Y+4,destArea.Width,GUI.Current.bitmapClose.Height);
@@ -70,8 +70,8 @@ namespace ELBEFEN
 			{
 				destFileList[i] = new Rectangle(destList.X,destList.Y + 16*i,destList.Width-destScroll.Width,16);
 			}
-			destScrollu	= new Rectangle(destScroll.X,destScroll.Y,GUI.Current.bitmapArrow1.Width,GUI.Current.bitmapArrow1.Height);
-			destScrolld = new Rectangle(destScroll.X,destScroll.Bottom - GUI.Current.bitmapArrow0.Height,GUI.Current.bitmapArrow0.Width,GUI.Current.bitmapArrow0.Height);
+			destScrollUp	= new Rectangle(destScroll.X,destScroll.Y,GUI.Current.bitmapArrow1.Width,GUI.Current.bitmapArrow1.Height);
+			destScrollDown = new Rectangle(destScroll.X,destScroll.Bottom - GUI.Current.bitmapArrow0.Height,GUI.Current.bitmapArrow0.Width,GUI.Current.bitmapArrow0.Height);
 			destButton	= new Rectangle(destBody.X,destBody.Bottom+4,destBody.Width,16);
 		}
 		public override void Draw(Graphics g)
@@ -108,20 +108,20 @@ namespace ELBEFEN
 			}
 			if(over[2])
 			{
-				g.DrawImage(GUI.Current.bitmapArrow1Over,destScrollu);
+				g.DrawImage(GUI.Current.bitmapArrow1Over,destScrollUp);
 			}
 			else
 			{
-				g.DrawImage(GUI.Current.bitmapArrow1,destScrollu);
+				g.DrawImage(GUI.Current.bitmapArrow1,destScrollUp);
 			}
 
 			if(over[3])
 			{
-				g.DrawImage(GUI.Current.bitmapArrow0Over,destScrolld);
+				g.DrawImage(GUI.Current.bitmapArrow0Over,destScrollDown);
 			}
 			else
 			{
-				g.DrawImage(GUI.Current.bitmapArrow0,destScrolld);
+				g.DrawImage(GUI.Current.bitmapArrow0,destScrollDown);
 			}
 
 
@@ -138,8 +138,8 @@ namespace ELBEFEN
 			g.DrawRectangle(Pens.Black,destFile);
 			g.DrawRectangle(Pens.Black,destList);
 			g.DrawRectangle(Pens.Black,destScroll);
-			g.DrawRectangle(Pens.Black,destScrollu);
-			g.DrawRectangle(Pens.Black,destScrolld);
+			g.DrawRectangle(Pens.Black,destScrollUp);
+			g.DrawRectangle(Pens.Black,destScrollDown);
 			g.DrawRectangle(Pens.Black,destButton);
 
 			//Text output
@@ -149,7 +149,7 @@ namespace ELBEFEN
 				g.DrawString(fileList[i+index],GUI.Current.fontSmall,Brushes.Black,destFileList[i]);
 			}
 			g.DrawString("Save game",GUI.Current.fontTitles,Brushes.Black,destTitle);
-			g.DrawString(sDescribtion,GUI.Current.fontSmall,Brushes.Black,destDescription);
+			g.DrawString(sDescription,GUI.Current.fontSmall,Brushes.Black,destDescription);
 			g.DrawString(fileName + "|",GUI.Current.fontSmall,Brushes.Black,destFile);
 		}
 
@@ -187,8 +187,8 @@ namespace ELBEFEN
 			get
 			{
 				Rectangle[] dest = new Rectangle[2];
-				dest[0] = destScrollu;
-				dest[1] = destScrolld;
+				dest[0] = destScrollUp;
+				dest[1] = destScrollDown;
 				return dest;
 			}
 		}
@@ -344,12 +344,12 @@ namespace ELBEFEN
 					if(arg % 10 == 0)
 					{
 						over[2] = false;
-						GUI.Current.Draw(destScrollu);
+						GUI.Current.Draw(destScrollUp);
 					}
 					else
 					{
 						over[2] = true;
-						GUI.Current.Draw(destScrollu);
+						GUI.Current.Draw(destScrollUp);
 					}
 					break;
 				}
@@ -358,12 +358,12 @@ namespace ELBEFEN
 					if(arg%10 == 0)
 					{
 						over[3] = false;
-						GUI.Current.Draw(destScrolld);
+						GUI.Current.Draw(destScrollDown);
 					}
 					else
 					{
 						over[3] = true;
-						GUI.Current.Draw(destScrolld);
+						GUI.Current.Draw(destScrollDown);
 					}
 					break;
 				}

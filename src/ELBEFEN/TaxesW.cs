@@ -8,7 +8,7 @@ using Elements;
 namespace ELBEFEN
 {
 	/// <summary>
-	/// Add-ons: sounds
+	/// Window of the manor's taxes.
 	/// </summary>
 	public class TaxesW : IGui
 	{
@@ -17,8 +17,8 @@ namespace ELBEFEN
 		private const String sBakeryUsage = "Bakery usage charge";
 		private const String sCourtCharge = "Court charge ";
 		private const String sMillUsage = "Mill usage charge";
-		private const String sTenanCharge = "Tenant change ";
-		private const String sOutpuPart = "Output part ";
+		private const String sTenantChange = "Tenant change ";
+		private const String sOutputPart = "Output part ";
 		private const String sHelp = "Part of the harvest";
 
 		private Point location;
@@ -147,8 +147,8 @@ namespace ELBEFEN
 
 			this.destArea = new Rectangle(this.location.X, this.location.Y, this.width, this.height);
 
-			int iTemp1 = this.destArea.Width - 8;
-			int iTempH = 56;
+			int areaWidth = this.destArea.Width - 8;
+			int areaHeight = 56;
 			int boxWidth = 30;
 			int boxWidthSmall = 26;
 			int boxHeight = 16;
@@ -156,11 +156,11 @@ namespace ELBEFEN
 			this.destTitle = new Rectangle(this.destArea.X, this.destArea.Y + 4, this.destArea.Width, GUI.Current.bitmapClose.Height);
 			this.destClose = new Rectangle(this.destTitle.Right - GUI.Current.bitmapClose.Width - 8, this.destTitle.Y, GUI.Current.bitmapClose.Width, GUI.Current.bitmapClose.Height);
 
-			this.destBakeryUsageArea	= new Rectangle(this.destArea.X + 4, this.destTitle.Bottom + 12, iTemp1, iTempH);
-			this.destMillUsageArea		= new Rectangle(this.destArea.X + 4, this.destBakeryUsageArea.Bottom + 12, iTemp1, iTempH);
-			this.destCourtChargeArea	= new Rectangle(this.destArea.X + 4, this.destMillUsageArea.Bottom + 12, iTemp1, iTempH);
-			this.destTenantChangeArea	= new Rectangle(this.destArea.X + 4, this.destCourtChargeArea.Bottom + 12, iTemp1, iTempH);
-			this.destOutputPartArea		= new Rectangle(this.destArea.X + 4, this.destTenantChangeArea.Bottom + 12, iTemp1, iTempH);
+			this.destBakeryUsageArea	= new Rectangle(this.destArea.X + 4, this.destTitle.Bottom + 12, areaWidth, areaHeight);
+			this.destMillUsageArea		= new Rectangle(this.destArea.X + 4, this.destBakeryUsageArea.Bottom + 12, areaWidth, areaHeight);
+			this.destCourtChargeArea	= new Rectangle(this.destArea.X + 4, this.destMillUsageArea.Bottom + 12, areaWidth, areaHeight);
+			this.destTenantChangeArea	= new Rectangle(this.destArea.X + 4, this.destCourtChargeArea.Bottom + 12, areaWidth, areaHeight);
+			this.destOutputPartArea		= new Rectangle(this.destArea.X + 4, this.destTenantChangeArea.Bottom + 12, areaWidth, areaHeight);
 
 			this.destBakeryUsage	= new Rectangle(this.destBakeryUsageArea.X, this.destBakeryUsageArea.Y + 4, this.destBakeryUsageArea.Width, 20);
 			this.destMillUsage		= new Rectangle(this.destMillUsageArea.X, this.destMillUsageArea.Y + 4, this.destMillUsageArea.Width, 20);
@@ -363,8 +363,8 @@ namespace ELBEFEN
 			g.DrawString(sBakeryUsage, GUI.Current.fontTitles, Brushes.Black, this.destBakeryUsage);
 			g.DrawString(sMillUsage, GUI.Current.fontTitles, Brushes.Black, this.destMillUsage);
 			g.DrawString(sCourtCharge, GUI.Current.fontTitles, Brushes.Black, this.destCourtCharge);
-			g.DrawString(sTenanCharge, GUI.Current.fontTitles, Brushes.Black, this.destTenantChange);
-			g.DrawString(sOutpuPart, GUI.Current.fontTitles, Brushes.Black, this.destOutputPart);
+			g.DrawString(sTenantChange, GUI.Current.fontTitles, Brushes.Black, this.destTenantChange);
+			g.DrawString(sOutputPart, GUI.Current.fontTitles, Brushes.Black, this.destOutputPart);
 
 			g.DrawString(Taxes.BakeryUsage.GoldenCoins.ToString(), GUI.Current.fontDigits, Brushes.Black, new Rectangle(this.destBakeryUsageGoldValue.Right - (int)g.MeasureString(Taxes.BakeryUsage.GoldenCoins.ToString(), GUI.Current.fontDigits).Width, this.destBakeryUsageGoldValue.Y, this.destBakeryUsageGoldValue.Width, this.destBakeryUsageGoldValue.Height));
 			g.DrawString(Taxes.BakeryUsage.SilverCoins.ToString(), GUI.Current.fontDigits, Brushes.Black, new Rectangle(this.destBakeryUsageSilverValue.Right - (int)g.MeasureString(Taxes.BakeryUsage.SilverCoins.ToString(), GUI.Current.fontDigits).Width, this.destBakeryUsageSilverValue.Y, this.destBakeryUsageSilverValue.Width, this.destBakeryUsageSilverValue.Height));
@@ -501,8 +501,7 @@ namespace ELBEFEN
 		private void TaxesW_TaxesCloseEvent(Object sender, EventArgs e)
 		{
 			// Drawing hack
-			Rectangle temp = DestArea;
-			Rectangle destAreaTemp = new Rectangle(temp.X, DestArea.Y, DestArea.Width + 2, DestArea.Height + 2);
+			Rectangle destAreaTemp = new Rectangle(DestArea.X, DestArea.Y, DestArea.Width + 2, DestArea.Height + 2);
 
             Control.FromHandle(GUI.Current.Handle).MouseDown -= this.ClickEventHandler;
 			Control.FromHandle(GUI.Current.Handle).MouseMove -= this.MouseMoveEventHandler;

@@ -40,7 +40,7 @@ namespace KingdomOfDesires.Tests
 			if (thread != null)
 				return;
 			Home();
-			MethodInfo main = typeof(GUI).Assembly.GetType("ELBEFEN.MainGalnenix").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+			MethodInfo main = typeof(GUI).Assembly.GetType("ELBEFEN.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
 			thread = new Thread(() => main.Invoke(null, null));
 			thread.IsBackground = true;
 			thread.Start();
@@ -184,7 +184,7 @@ namespace KingdomOfDesires.Tests
 		public static List<string> FinishTurn(int reply = 0)
 		{
 			List<string> texts = new List<string>();
-			while (IShellThread.IsEndTurn && GUI.Current.Alterplanw == null)
+			while (IShellThread.IsEndTurn && GUI.Current.Alterplan == null)
 			{
 				if (GUI.Current.Message != null)
 					texts.Add(CloseMessage(reply));
@@ -210,8 +210,8 @@ namespace KingdomOfDesires.Tests
 			Start();
 			while (GUI.Current.Message != null)
 				CloseMessage(1);
-			if (GUI.Current.Alterplanw != null)
-				Click(GUI.Current.Alterplanw.DestClose);
+			if (GUI.Current.Alterplan != null)
+				Click(GUI.Current.Alterplan.DestClose);
 			Thread world = IShellThread.CurrentThread;
 			if (GUI.Current.Hud != null)
 			{

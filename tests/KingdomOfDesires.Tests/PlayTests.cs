@@ -29,7 +29,7 @@ namespace KingdomOfDesires.Tests
 		{
 			Game.ToMainMenu();
 			Game.Click(Game.Slot(2), "destGame");
-			NameDiaglog dialog = Assert.IsType<NameDiaglog>(Game.Slot(2));
+			NameDialog dialog = Assert.IsType<NameDialog>(Game.Slot(2));
 			Game.Click(dialog, "destAccept");
 			Assert.Equal("Invalid name", Game.CloseMessage());
 
@@ -75,10 +75,10 @@ namespace KingdomOfDesires.Tests
 			Game.NewGame("Arthur");
 			World.ActiveWorld.Date.Month = Month.December;
 			Game.EndTurn();
-			Assert.NotNull(GUI.Current.Alterplanw);
-			Assert.Equal(Activity.None, GUI.Current.Alterplanw.Actions[0].Type);
-			Game.Click(GUI.Current.Alterplanw.DestIcons[0]);        // no building to work in
-			Assert.Null(GUI.Current.Alterplanw);
+			Assert.NotNull(GUI.Current.Alterplan);
+			Assert.Equal(Activity.None, GUI.Current.Alterplan.Actions[0].Type);
+			Game.Click(GUI.Current.Alterplan.DestIcons[0]);        // no building to work in
+			Assert.Null(GUI.Current.Alterplan);
 			Assert.StartsWith("You do not have buildings where peasants can work", Game.CloseMessage());
 			Game.FinishTurn();
 			Assert.Equal(2, World.ActiveWorld.Date.Year);
@@ -88,7 +88,7 @@ namespace KingdomOfDesires.Tests
 			Game.CloseMessage();
 			World.ActiveWorld.Date.Month = Month.December;
 			Game.EndTurn();
-			AlterplanW plan = GUI.Current.Alterplanw;
+			AlterplanW plan = GUI.Current.Alterplan;
 			Game.Click(plan.DestIcons[0]);
 			Assert.Equal(2, plan.Popup.DestBuildings.Length);        // none, or the wine press
 			Game.Click(plan.Popup.DestBuildings[1]);

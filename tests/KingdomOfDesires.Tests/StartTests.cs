@@ -46,7 +46,7 @@ namespace KingdomOfDesires.Tests
 
 			Game.On(() => GUI.Current.AddAlterplan(new Elements.Action[12]));
 			Assert.NotEqual(Al.AL_INITIAL, State("Plan"));
-			Game.Click(GUI.Current.Alterplanw.DestClose);
+			Game.Click(GUI.Current.Alterplan.DestClose);
 		}
 
 		private static int Source(string sound)

@@ -6,7 +6,7 @@ namespace ELBEFEN
 	/// <summary>
 	/// Entry point of the application.
 	/// </summary>
-    class MainGalnenix
+    class Program
     {
         [STAThread]
 		static void Main() 

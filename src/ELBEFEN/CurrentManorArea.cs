@@ -6,33 +6,33 @@ using Tao.OpenGl;
 
 namespace ELBEFEN
 {
-	public class CurrentMaronArea
+	public class CurrentManorArea
 	{
 		#region Members
         
-		private Point location; // local upper left of drawing destination (current maron area)
-		private int width, height; // dimension of drawing destination (current maron area)
+		private Point location; // local upper left of drawing destination (current manor area)
+		private int width, height; // dimension of drawing destination (current manor area)
         
 		private bool buildOver, taxesOver, warehouseOver;
         
 		/// <summary>
-		/// Size of the entire window and individual areas of current maron area drawing destination.
+		/// Size of the entire window and individual areas of current manor area drawing destination.
 		/// </summary>
 		/// 
 		public Rectangle destArea;
 		private Rectangle destTreasury, destBuild, destTax, destWarehouse, destSerfCountValue, destSerfMoodValue,
 			destFoodCountValue, destSerfCount, destSerfMood, destFoodCount, destGoldValue, destSilverValue,
-			destCopperValue, destGoldIcon, destSilverIcon, destCopperIcon, destKnights, destEquipedKnights,
-			destKnightsValue, destEquipedKnightsValue;
+			destCopperValue, destGoldIcon, destSilverIcon, destCopperIcon, destKnights, destEquippedKnights,
+			destKnightsValue, destEquippedKnightsValue;
 
         private const string sCurrentManor = "Current manor ", sOwner = "Owner ", sBuild = "Build", sTreasury = "Treasury",
         sTax = "Taxes ", sWarehouse = "Warehouse ", sSerfCount = "Serfs", sSerfMood = "Serfs' mood ", sFoodCount = "Food count ",
-        sKnights = "Knights", sEquipedKnights = "Equipped knights";
+        sKnights = "Knights", sEquippedKnights = "Equipped knights";
 
 		#region Properties
 
         /// <summary>
-        /// The count of buildings the current maron has.
+        /// The count of buildings the current manor has.
         /// </summary>
         public int Buildings
         {
@@ -156,7 +156,7 @@ namespace ELBEFEN
 
         #region location property
         /// <summary>
-        /// Gets or sets the upper left corner of the current maron area. Setting will recalculate all locations.
+        /// Gets or sets the upper left corner of the current manor area. Setting will recalculate all locations.
         /// </summary>
         public Point Location
         {
@@ -174,8 +174,8 @@ namespace ELBEFEN
         /// <summary>
         /// Constructs this object.
         /// </summary>
-        /// <param name="location">The upper left corner of the current maron area</param>
-        public CurrentMaronArea(Point location)
+        /// <param name="location">The upper left corner of the current manor area</param>
+        public CurrentManorArea(Point location)
         {
             this.location = location;
             this.width = GUI.Current.bitmapTreasury.Width;
@@ -186,10 +186,10 @@ namespace ELBEFEN
             this.warehouseOver = false;
             this.Init();
 
-            this.HUDBuildingsClickEvent += new EventHandler(CurrentMaronArea_HUDBuildingsClickEvent);
-            this.HUDTaxesClickEvent +=new EventHandler(CurrentMaronArea_HUDTaxesClickEvent);
-            this.HUDWarehouseClickEvent +=new EventHandler(CurrentMaronArea_HUDWarehouseClickEvent);
-            this.MouseMoveEvent += new guiIntHandler(CurrentMaronArea_MouseMoveEvent);
+            this.HUDBuildingsClickEvent += new EventHandler(CurrentManorArea_HUDBuildingsClickEvent);
+            this.HUDTaxesClickEvent +=new EventHandler(CurrentManorArea_HUDTaxesClickEvent);
+            this.HUDWarehouseClickEvent +=new EventHandler(CurrentManorArea_HUDWarehouseClickEvent);
+            this.MouseMoveEvent += new guiIntHandler(CurrentManorArea_MouseMoveEvent);
         }
         #endregion
 
@@ -222,11 +222,11 @@ namespace ELBEFEN
             this.destWarehouse = new Rectangle(destArea.X + 4, destTax.Bottom + 4, destArea.Width - 8, 20);
 
             this.destKnights = new Rectangle(destArea.X + 4, destWarehouse.Bottom + 18, (int)g.MeasureString(sKnights, GUI.Current.fontSmall).Width + 2, marginVertical);
-            this.destEquipedKnights = new Rectangle(destArea.X + 4, destKnights.Bottom + 4, (int)g.MeasureString(sEquipedKnights, GUI.Current.fontSmall).Width + 2, marginVertical);
+            this.destEquippedKnights = new Rectangle(destArea.X + 4, destKnights.Bottom + 4, (int)g.MeasureString(sEquippedKnights, GUI.Current.fontSmall).Width + 2, marginVertical);
             this.destKnightsValue = new Rectangle(destArea.Right - valueWidth - 4, destKnights.Y, valueWidth, marginVertical);
-            this.destEquipedKnightsValue = new Rectangle(destArea.Right - valueWidth + 4, destEquipedKnights.Y, valueWidth - 8, marginVertical);
+            this.destEquippedKnightsValue = new Rectangle(destArea.Right - valueWidth + 4, destEquippedKnights.Y, valueWidth - 8, marginVertical);
 
-            this.destSerfCount = new Rectangle(destArea.X + 4, destEquipedKnights.Bottom + 18, (int)g.MeasureString(sSerfCount, GUI.Current.fontSmall).Width + 2, marginVertical);
+            this.destSerfCount = new Rectangle(destArea.X + 4, destEquippedKnights.Bottom + 18, (int)g.MeasureString(sSerfCount, GUI.Current.fontSmall).Width + 2, marginVertical);
             this.destSerfMood = new Rectangle(destArea.X + 4, destSerfCount.Bottom + 4, (int)g.MeasureString(sSerfMood, GUI.Current.fontSmall).Width + 2, marginVertical);
             this.destFoodCount = new Rectangle(destArea.X + 4, destSerfMood.Bottom + 4, (int)g.MeasureString(sFoodCount, GUI.Current.fontSmall).Width + 2, marginVertical);
             this.destSerfCountValue = new Rectangle(destArea.Right - valueWidth - 4, destSerfCount.Y, valueWidth, marginVertical);
@@ -237,7 +237,7 @@ namespace ELBEFEN
 
         #region Draw
         /// <summary>
-        /// Draws current maron area.
+        /// Draws current manor area.
         /// </summary>
         /// <param name="g">The Graphics in use</param>
         public void Draw(Graphics g)
@@ -246,8 +246,8 @@ namespace ELBEFEN
 
             g.DrawImage(GUI.Current.bitmapValues, destKnightsValue);
             g.DrawRectangle(Pens.Black, destKnightsValue);
-            g.DrawImage(GUI.Current.bitmapValues, destEquipedKnightsValue);
-            g.DrawRectangle(Pens.Black, destEquipedKnightsValue);
+            g.DrawImage(GUI.Current.bitmapValues, destEquippedKnightsValue);
+            g.DrawRectangle(Pens.Black, destEquippedKnightsValue);
 
             g.DrawImage(GUI.Current.bitmapTreasury, destTreasury);
             g.DrawRectangle(Pens.Black, destTreasury);
@@ -295,9 +295,9 @@ namespace ELBEFEN
             g.DrawString(sTax, GUI.Current.fontTitles, Brushes.Black, new Rectangle(destTax.X + (destTax.Width - (int)g.MeasureString(sTax, GUI.Current.fontTitles).Width) / 2, destTax.Y, destTax.Width, destTax.Height));
             g.DrawString(sWarehouse, GUI.Current.fontTitles, Brushes.Black, new Rectangle(destWarehouse.X + (destWarehouse.Width - (int)g.MeasureString(sWarehouse, GUI.Current.fontTitles).Width) / 2, destWarehouse.Y, destWarehouse.Width, destWarehouse.Height));
             g.DrawString(sKnights, GUI.Current.fontSmall, Brushes.Black, destKnights);
-            g.DrawString(sEquipedKnights, GUI.Current.fontSmall, Brushes.Black, destEquipedKnights);
+            g.DrawString(sEquippedKnights, GUI.Current.fontSmall, Brushes.Black, destEquippedKnights);
             g.DrawString(Knights.ToString(), GUI.Current.fontDigits, Brushes.Black, new Rectangle(destKnightsValue.Right - (int)g.MeasureString(Knights.ToString(), GUI.Current.fontDigits).Width, destKnightsValue.Y, destKnightsValue.Width, destKnightsValue.Height));
-            g.DrawString(EquipKnights.ToString(), GUI.Current.fontDigits, Brushes.Black, new Rectangle(destEquipedKnightsValue.Right - (int)g.MeasureString(EquipKnights.ToString(), GUI.Current.fontDigits).Width, destEquipedKnightsValue.Y, destEquipedKnightsValue.Width, destEquipedKnightsValue.Height));
+            g.DrawString(EquipKnights.ToString(), GUI.Current.fontDigits, Brushes.Black, new Rectangle(destEquippedKnightsValue.Right - (int)g.MeasureString(EquipKnights.ToString(), GUI.Current.fontDigits).Width, destEquippedKnightsValue.Y, destEquippedKnightsValue.Width, destEquippedKnightsValue.Height));
             g.DrawString(sSerfCount, GUI.Current.fontSmall, Brushes.Black, destSerfCount);
             g.DrawString(sSerfMood, GUI.Current.fontSmall, Brushes.Black, destSerfMood);
             g.DrawString(sFoodCount, GUI.Current.fontSmall, Brushes.Black, destFoodCount);
@@ -388,17 +388,17 @@ namespace ELBEFEN
 
         #region EventHandling
 
-        private void CurrentMaronArea_HUDTaxesClickEvent(object sender, EventArgs e)
+        private void CurrentManorArea_HUDTaxesClickEvent(object sender, EventArgs e)
         {
             GUI.Current.AddTaxes();
         }
 
-        private void CurrentMaronArea_HUDWarehouseClickEvent(object sender, EventArgs e)
+        private void CurrentManorArea_HUDWarehouseClickEvent(object sender, EventArgs e)
         {
             GUI.Current.AddWarehouse();
         }
 
-        private void CurrentMaronArea_HUDBuildingsClickEvent(object sender, EventArgs e)
+        private void CurrentManorArea_HUDBuildingsClickEvent(object sender, EventArgs e)
         {
             try
             {
@@ -411,7 +411,7 @@ namespace ELBEFEN
             }
         }
 
-        private void CurrentMaronArea_MouseMoveEvent(int arg)
+        private void CurrentManorArea_MouseMoveEvent(int arg)
         {
             switch (arg)
             {
