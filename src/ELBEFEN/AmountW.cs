@@ -226,10 +226,6 @@ namespace ELBEFEN
 		//Close method for for closing BaseW
 		public override void Close()
 		{
-			//outer area of the BaseW
-			Rectangle outerArea = this.DestArea;
-			//expand drawing area by 2 pixels to prevent border overlapping
-			Rectangle drawArea = new Rectangle(outerArea.X,  this.DestArea.Y , this.DestArea.Width+2, this.DestArea.Height+2);
 			//remove handler from GUI events
 			Control.FromHandle(GUI.Current.Handle).MouseDown -= new MouseEventHandler(ClickEventHandler);
 			Control.FromHandle(GUI.Current.Handle).MouseMove -= new MouseEventHandler(MouseMoveEventHandler);

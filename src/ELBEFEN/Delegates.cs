@@ -14,5 +14,5 @@ namespace ELBEFEN
 
   internal delegate void messageDelegate(string arg);
 
-  internal delegate void messageDelegate2(string arg, string[] arg2);
+  internal delegate void messageReplyDelegate(string arg, string[] arg2);
 }

@@ -950,7 +950,7 @@ namespace ELBEFEN
             {
                 if (e.KeyChar == '\r')
                 {
-                    (Message as MessageW).Close();
+                    Message.Close();
                 }
             }
             if (Hud != null)

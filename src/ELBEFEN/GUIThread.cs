@@ -68,7 +68,7 @@ namespace ELBEFEN
 			if(!active)
 				return 0;
 			object[] par = {message, replyVariants};
-			System.Windows.Forms.Control.FromHandle(GUI.Current.Handle).Invoke(new messageDelegate2(GUI.Current.AddMessage), par);	
+			System.Windows.Forms.Control.FromHandle(GUI.Current.Handle).Invoke(new messageReplyDelegate(GUI.Current.AddMessage), par);	
 			Sleep();
 			return GUI.Current.MessageResult;
 		}

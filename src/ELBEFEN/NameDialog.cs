@@ -30,7 +30,7 @@ namespace ELBEFEN
             AcceptClickEvent += new guiEmptyHandler(NameDialog_AcceptClickEvent);
             CancelClickEvent += new guiEmptyHandler(NameDialog_CancelClickEvent);
 
-            System.Windows.Forms.Form parentForm = (System.Windows.Forms.Form)(System.Windows.Forms.Control.FromHandle(GUI.Current.Handle));
+            System.Windows.Forms.Control parentForm = System.Windows.Forms.Control.FromHandle(GUI.Current.Handle);
             parentForm.MouseDown += new System.Windows.Forms.MouseEventHandler(ClickEventHandler);
             parentForm.MouseMove += new System.Windows.Forms.MouseEventHandler(MouseMoveEventHandler);
             parentForm.KeyPress += new System.Windows.Forms.KeyPressEventHandler(KeyPressEventHandler);
@@ -89,7 +89,7 @@ namespace ELBEFEN
 
         public override void Close()
         {
-            System.Windows.Forms.Form parentForm = (System.Windows.Forms.Form)(System.Windows.Forms.Control.FromHandle(GUI.Current.Handle));
+            System.Windows.Forms.Control parentForm = System.Windows.Forms.Control.FromHandle(GUI.Current.Handle);
             parentForm.MouseDown -= new System.Windows.Forms.MouseEventHandler(ClickEventHandler);
             parentForm.MouseMove -= new System.Windows.Forms.MouseEventHandler(MouseMoveEventHandler);
             parentForm.KeyPress -= new System.Windows.Forms.KeyPressEventHandler(KeyPressEventHandler);
@@ -254,13 +254,13 @@ namespace ELBEFEN
 
         void NameDialog_CancelClickEvent()
         {
-            System.Windows.Forms.Form parentForm = (System.Windows.Forms.Form)(System.Windows.Forms.Control.FromHandle(GUI.Current.Handle));
+            System.Windows.Forms.Control parentForm = System.Windows.Forms.Control.FromHandle(GUI.Current.Handle);
             parentForm.MouseDown -= new System.Windows.Forms.MouseEventHandler(ClickEventHandler);
             parentForm.MouseMove -= new System.Windows.Forms.MouseEventHandler(MouseMoveEventHandler);
             parentForm.KeyPress -= new System.Windows.Forms.KeyPressEventHandler(KeyPressEventHandler);
             GUI.Current.GuiStore[2] = new NewGameW(new Point
-                    (((System.Windows.Forms.Form)(System.Windows.Forms.Control.FromHandle(GUI.Current.Handle))).ClientRectangle.Width / 2 - 104,
-                    ((System.Windows.Forms.Form)(System.Windows.Forms.Control.FromHandle(GUI.Current.Handle))).ClientRectangle.Height / 2));
+                    (System.Windows.Forms.Control.FromHandle(GUI.Current.Handle).ClientRectangle.Width / 2 - 104,
+                    System.Windows.Forms.Control.FromHandle(GUI.Current.Handle).ClientRectangle.Height / 2));
             GUI.Current.Draw();
         }
         #endregion

@@ -21,7 +21,7 @@ namespace ELBEFEN
             GameClickEvent += new guiEmptyHandler(NewGameW_GameClickEvent);
             CreditsClickEvent += new guiEmptyHandler(NewGameW_CreditsClickEvent);
 
-            System.Windows.Forms.Form parentForm = (System.Windows.Forms.Form)(System.Windows.Forms.Control.FromHandle(GUI.Current.Handle));
+            System.Windows.Forms.Control parentForm = System.Windows.Forms.Control.FromHandle(GUI.Current.Handle);
             parentForm.MouseDown += new System.Windows.Forms.MouseEventHandler(ClickEventHandler);
             parentForm.MouseMove += new System.Windows.Forms.MouseEventHandler(MouseMoveEventHandler);
         }
@@ -81,7 +81,7 @@ namespace ELBEFEN
 
         public override void Close()
         {
-            System.Windows.Forms.Form parentForm = (System.Windows.Forms.Form)(System.Windows.Forms.Control.FromHandle(GUI.Current.Handle));
+            System.Windows.Forms.Control parentForm = System.Windows.Forms.Control.FromHandle(GUI.Current.Handle);
             parentForm.MouseDown -= new System.Windows.Forms.MouseEventHandler(ClickEventHandler);
             parentForm.MouseMove -= new System.Windows.Forms.MouseEventHandler(MouseMoveEventHandler);
             

@@ -730,8 +730,7 @@ namespace ELBEFEN
         ///<param name="e">No Arguments.</param>
         void TTW_TTCloseEvent(object sender, EventArgs e)
         {
-            Rectangle redraw = this.DestArea;
-            redraw = new Rectangle(redraw.X, this.DestArea.Y, this.DestArea.Width + 2, this.DestArea.Height + 2);
+            Rectangle redraw = new Rectangle(this.DestArea.X, this.DestArea.Y, this.DestArea.Width + 2, this.DestArea.Height + 2);
             if (GUI.Current.BuySell != null) 
             {
                 GUI.Current.BuySell.OnCloseEvent(EventArgs.Empty);

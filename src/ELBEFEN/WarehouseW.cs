@@ -719,8 +719,7 @@ namespace ELBEFEN
 		
 		private void WarehouseW_WarehouseCloseEvent(object sender, EventArgs e)
 		{
-			System.Drawing.Rectangle destArea = this.DestArea;
-			System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(destArea.X, this.DestArea.Y, this.DestArea.Width + 2, this.DestArea.Height + 2);
+			System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(this.DestArea.X, this.DestArea.Y, this.DestArea.Width + 2, this.DestArea.Height + 2);
 			Control.FromHandle(GUI.Current.Handle).MouseDown -= new MouseEventHandler(this.ClickEventHandler);
 			Control.FromHandle(GUI.Current.Handle).MouseMove -= new MouseEventHandler(this.MouseMoveEventHandler);
 			if (GUI.Current.GuiStore[3] != null)
