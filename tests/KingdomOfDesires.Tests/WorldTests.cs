@@ -169,7 +169,7 @@ namespace KingdomOfDesires.Tests
 				Assert.Equal(year == 3 ? (bool?)false : null, shell.Result);
 			}
 			Assert.Equal(OrderRelation.Suspicion, lord.OrderRelation);
-			Assert.Contains("dealt with strictly", shell.Letters[shell.Letters.Count - 1]);
+			Assert.Contains(shell.Letters, letter => letter.Contains("dealt with strictly"));        // a random letter may follow it
 		}
 
 		[Fact]
