@@ -7,7 +7,6 @@ namespace Elements
 {
   public class Sound
   {
-    #region S
     private int buffer;
     
     private int source;
@@ -51,7 +50,6 @@ namespace Elements
       Al.alDeleteSources(1, ref source);
       Al.alDeleteBuffers(1, ref buffer);
     }
-    #endregion
   }
   
   public class AudioEngine
@@ -62,22 +60,21 @@ namespace Elements
     
     public static void Init()
     {
-      #region I
       if(running) return;
       
       try
       {
-        IntPtr devptr = Alc.alcOpenDevice( string.Empty );
+        IntPtr device = Alc.alcOpenDevice( string.Empty );
         
-        if( devptr == IntPtr.Zero )
+        if( device == IntPtr.Zero )
         {
           MessageBox.Show("Failed to open sound device");
           return;
         }
       
-        IntPtr devcon = Alc.alcCreateContext( devptr, IntPtr.Zero );
+        IntPtr context = Alc.alcCreateContext( device, IntPtr.Zero );
         
-        Alc.alcMakeContextCurrent( devcon );
+        Alc.alcMakeContextCurrent( context );
         
         Alut.alutInitWithoutContext( null, null );
         
@@ -90,12 +87,10 @@ namespace Elements
         running = false;
         MessageBox.Show("Failed to initialize OpenAL");
       }
-      #endregion
     }
     
     public static void LoadSound(string name, string fileName)
     {
-      #region LS
       if(!running) return;
       
       if(sounds.ContainsKey(name))
@@ -106,34 +101,26 @@ namespace Elements
       Sound sound = Sound.FromFile(fileName);
 
       if(sound != null) sounds[name] = sound;
-      #endregion
     }
 
     private static void ShowAlcError(IntPtr pointer)
     {
-      #region SAE1
       MessageBox.Show(Alc.alcGetError(pointer).ToString());
-      #endregion
     }
     private static void ShowAlutError()
     {
-      #region SAE2
       MessageBox.Show(Alut.alutGetErrorString(Alut.alutGetError()));
-      #endregion
     }
 
     public static void Play(string name)
     {
-      #region P
       if(!running) return;
       
       if(sounds[name] != null) (sounds[name] as Sound).Play();
-      #endregion
     }
     
     public static void Close()
     {
-      #region C
       if(!running) return;
 
       foreach(Sound sound in sounds.Values)
@@ -152,7 +139,6 @@ namespace Elements
       Alc.alcCloseDevice(device);
 
       running = false;      
-      #endregion
     }
   }
 }

@@ -236,8 +236,7 @@ namespace Elements
 					crop.Count = crop.Count * 2 / 3;
 					break;
 			}
-			Weather temp = World.ActiveWorld.Weather;
-			if(temp.Temperature < crop.LowestTemperature)
+			if(weather.Temperature < crop.LowestTemperature)
 			{
 				if(manor.Focused)
 				{

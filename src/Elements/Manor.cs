@@ -164,7 +164,7 @@ namespace Elements
 
             // Court            
             int count;            
-            if ( World.ActiveWorld.GenerateEvent(0.1f * (float)serfCount / (float)this.TotalLands) )
+            if ( World.ActiveWorld.GenerateEvent(0.1f * serfCount / this.TotalLands) )
             {
                 if ( this.Focused ) World.ActiveWorld.PauseMessageTransmit();
                 Court();
@@ -215,7 +215,7 @@ namespace Elements
             }
 
             // Serfs arrival
-            count = World.ActiveWorld.GenerateEvents((float)this.FreeLands / (float)this.TotalLands);
+            count = World.ActiveWorld.GenerateEvents((float)this.FreeLands / this.TotalLands);
             if ( count > 0 )
             {
                 SerfsArrival(count);
@@ -224,7 +224,7 @@ namespace Elements
             // Knights arrival
             if ( Focused ) World.ActiveWorld.PauseMessageTransmit();
             if ( maxKnights > 0 )
-                count = World.ActiveWorld.GenerateEvents(((float)maxKnights - (float)knightCount - 1.0f) * ((float)owner.SecularReputation + 100.0f) * .005f / (float)maxKnights);
+                count = World.ActiveWorld.GenerateEvents((maxKnights - knightCount - 1.0f) * (owner.SecularReputation + 100.0f) * .005f / maxKnights);
             else
                 count = 0;
             if ( count > 0 )
@@ -263,7 +263,7 @@ namespace Elements
             {
                 World.ActiveWorld.Message("You don't possess enough wealth to pay all the knights.");
                 // Check if any knight wants to sell his equipment
-                int count = System.Math.Min(equippedKnightCount, World.ActiveWorld.GenerateEvents((float)knightCount * .6f / maxKnights));
+                int count = System.Math.Min(equippedKnightCount, World.ActiveWorld.GenerateEvents(knightCount * .6f / maxKnights));
                 if ( count > 0 )
                 {
                     string message;
@@ -454,25 +454,25 @@ namespace Elements
         private void Starve()
         {
             // Lower reputation
-            int slr = 5; // Secular reputation loss
-            int clr = 5; // Cleric reputation loss
+            int secularLoss = 5; // Secular reputation loss
+            int clericalLoss = 5; // Cleric reputation loss
 
             // Some serfs would starve to death
-            int starved = System.Math.Min(serfCount - 1, World.ActiveWorld.GenerateEvents((float)this.serfCount * .2f / this.TotalLands));
+            int starved = System.Math.Min(serfCount - 1, World.ActiveWorld.GenerateEvents(this.serfCount * .2f / this.TotalLands));
 
             if ( starved > 0 )
             {
                 World.ActiveWorld.Message(( (starved == 1) ? "A serf has starved to death\n" : starved + " serfs have starved to death." ));
-                slr += 5 * starved;
-                clr += 8 * starved;
+                secularLoss += 5 * starved;
+                clericalLoss += 8 * starved;
 
                 int mood = 5 * starved;
                 DecreaseMood(mood);
                 RemoveSerfs(starved);
             }
             // Hit reputation
-            owner.DecreaseSecularReputation(slr);
-            owner.DecreaseClericalReputation(clr);
+            owner.DecreaseSecularReputation(secularLoss);
+            owner.DecreaseClericalReputation(clericalLoss);
         }
 
         public void Raid()

@@ -226,7 +226,7 @@ namespace Elements
 
         private void ProcessHarvest(Crop harvest)
         {
-            Wealth profit = World.ActiveWorld.Economics[harvest] * (int)((float)harvest.Count * manor.Tax.OutputPart);
+            Wealth profit = World.ActiveWorld.Economics[harvest] * (int)(harvest.Count * manor.Tax.OutputPart);
             manor.Treasury.AddWealth(profit);
             if (manor.Focused)
             {
@@ -271,18 +271,18 @@ namespace Elements
 
         }
 
-        private void Work(object arg)
+        private void Work(object building)
         {
             if (World.ActiveWorld.ActiveManor.SerfMood <= 0)
             {
                 World.ActiveWorld.Message("Serfs are totally annoyed and refuse to work.");
                 return;
             }
-            if( !(arg is Building))
+            if( !(building is Building))
             {
                 throw new Exception("Argument should be of type Building");
             }
-            Goods production = (arg as Building).Work();
+            Goods production = (building as Building).Work();
             if (production == null)
             {
                 return;

@@ -158,11 +158,11 @@ namespace Elements
 							}
 							foreach(Goods goods in World.ActiveWorld.ActiveManor.Warehouse.Goods.Values)
 							{
-								int gLost = World.ActiveWorld.GenerateValue(0,goods.Count/2);
-								if(gLost>1)
+								int lostCount = World.ActiveWorld.GenerateValue(0,goods.Count/2);
+								if(lostCount>1)
 								{
-									goods.Count -= gLost;
-									World.ActiveWorld.Message(gLost + " units of " + goods + " were lost.");
+									goods.Count -= lostCount;
+									World.ActiveWorld.Message(lostCount + " units of " + goods + " were lost.");
 								}
 							}
 						}

@@ -56,8 +56,8 @@ namespace Elements
         public void Load(BinaryReader reader)
         {
             goods.Clear();
-            int num = reader.ReadInt32();
-            for (int i = 0; i < num; i++)
+            int count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
             {
                 string goodName = reader.ReadString();
                 string goodType = reader.ReadString();

@@ -564,17 +564,17 @@ namespace Elements
 
     private void GenerateWeather()
     {
-      int prewTemperature = weather.Temperature;
+      int previousTemperature = weather.Temperature;
       int newTemperature = random.Next(Weather.LowTemperature(date.Month),
                                        Weather.HighTemperature(date.Month));
 
-      if (newTemperature - prewTemperature > 8)
+      if (newTemperature - previousTemperature > 8)
       {
-        newTemperature = prewTemperature + 8;
+        newTemperature = previousTemperature + 8;
       }
-      else if (newTemperature - prewTemperature < -8)
+      else if (newTemperature - previousTemperature < -8)
       {
-        newTemperature = prewTemperature - 8;
+        newTemperature = previousTemperature - 8;
       }
 
       if (GenerateEvent(-newTemperature*0.1f))
