@@ -32,7 +32,6 @@ namespace Battle
       }
     }
 
-    #region BP
     public BitPlane(int width, int height)
     {
       this.width = width;
@@ -70,6 +69,5 @@ namespace Battle
     {
       bitArray.Xor(bitArray);
     }
-    #endregion
   }
 }
