@@ -263,8 +263,7 @@ namespace ELBEFEN
 					g.DrawImage(GUI.Current.bitmapStoneIcon, destBuildIcons[i, 1], 0, 0, GUI.Current.bitmapStoneIcon.Width, GUI.Current.bitmapStoneIcon.Height, GraphicsUnit.Pixel, ia);
 					g.DrawImage(GUI.Current.goldIcon, destBuildIcons[i, 2], 0, 0, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Height, GraphicsUnit.Pixel, ia);
 
-					int b = buildings[i];
-					switch(b)
+					switch(buildings[i])
 					{
 						case 0: // Mill normal or Water mill
 							if((World.ActiveWorld.ActiveManor.Land & LandType.River) != LandType.River)
@@ -584,14 +583,14 @@ namespace ELBEFEN
 
 		public void MouseMoveEventHandler(object sender, MouseEventArgs e)
 		{
-			bool tick = false;
+			bool overBuildButton = false;
 			for(int i = 0; i < this.destBuildButton.Length; i++)
 				if(destBuildButton[i].Contains(e.X, e.Y))
 				{
 					if(!Over[i+1])
 						OnMouseMoveEvent((i+1)*10 + 1);
 
-					tick = true;
+					overBuildButton = true;
 					break;
 				}
 
@@ -600,7 +599,7 @@ namespace ELBEFEN
 				if(!Over[0])
 					OnMouseMoveEvent(1);
 			}
-			else if(tick == false)
+			else if(overBuildButton == false)
 			{
 				if(Over[0])
 					OnMouseMoveEvent(0);

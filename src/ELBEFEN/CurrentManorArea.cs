@@ -206,15 +206,15 @@ namespace ELBEFEN
 
             int marginVertical = 16;
             int valueWidth = destArea.Width - 100;
-            int ValueHeight = 16;
+            int valueHeight = 16;
 
             this.destTreasury = new Rectangle(destArea.X, destArea.Y, destArea.Width, 20);
 
-            this.destGoldValue = new Rectangle(destTreasury.X + 4, destTreasury.Bottom + 8, 60, ValueHeight);
+            this.destGoldValue = new Rectangle(destTreasury.X + 4, destTreasury.Bottom + 8, 60, valueHeight);
             this.destGoldIcon = new Rectangle(destGoldValue.Right + 2, destGoldValue.Y + (destGoldValue.Height - GUI.Current.goldIcon.Height) / 2, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Height);
-            this.destSilverValue = new Rectangle(destGoldIcon.Right + 4, destGoldValue.Y, 22, ValueHeight);
+            this.destSilverValue = new Rectangle(destGoldIcon.Right + 4, destGoldValue.Y, 22, valueHeight);
             this.destSilverIcon = new Rectangle(destSilverValue.Right + 2, destSilverValue.Y + (destSilverValue.Height - GUI.Current.copperIcon.Height) / 2, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height);
-            this.destCopperValue = new Rectangle(destSilverIcon.Right + 4, destGoldValue.Y, 22, ValueHeight);
+            this.destCopperValue = new Rectangle(destSilverIcon.Right + 4, destGoldValue.Y, 22, valueHeight);
             this.destCopperIcon = new Rectangle(destCopperValue.Right + 2, destCopperValue.Y + (destCopperValue.Height - GUI.Current.copperIcon.Height) / 2, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height);
 
             this.destBuild = new Rectangle(destArea.X + 4, destGoldValue.Bottom + 18, destArea.Width - 8, 20);

@@ -228,7 +228,7 @@ namespace ELBEFEN
 				GUI.Current.Handle).MouseDown -= new MouseEventHandler(this.ClickEventHandler);
 			Control.FromHandle(
 				GUI.Current.Handle).MouseMove -= new MouseEventHandler(this.MouseMoveEventHandler);
-			GUI.Current.GuiStore[2] = null;
+			GUI.Current.GuiStore[(int) GuiBusy.Load] = null;
 			Rectangle r = new Rectangle(this.DestArea.X, this.DestArea.Y, 
 				this.DestArea.Width + 2, this.DestArea.Height + 2); //1 Rahmenbreite hinzurechnen
 			GUI.Current.Draw(r);

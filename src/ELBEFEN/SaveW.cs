@@ -237,7 +237,7 @@ namespace ELBEFEN
 			Control.FromHandle(GUI.Current.Handle).MouseDown -=new MouseEventHandler(ClickEventHandler);
 			Control.FromHandle(GUI.Current.Handle).MouseMove -= new MouseEventHandler(MouseMoveEventHandler);
 			Control.FromHandle(GUI.Current.Handle).KeyPress -=new KeyPressEventHandler(KeyPressEventHandler);
-			GUI.Current.GuiStore[2] = null;
+			GUI.Current.GuiStore[(int)GUI.GUIWindows.Save] = null;
 			GUI.Current.Draw(self);
 		}
 		private void SaveW_KeyPressedEvent(char arg)
