@@ -273,7 +273,7 @@ namespace Elements
 
         private void Work(object building)
         {
-            if (World.ActiveWorld.ActiveManor.SerfMood <= 0)
+            if (manor.SerfMood <= 0)
             {
                 World.ActiveWorld.Message("Serfs are totally annoyed and refuse to work.");
                 return;

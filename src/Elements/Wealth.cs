@@ -447,6 +447,11 @@ namespace Elements
         coinsQuantity += CopperCoins;
       }
 
+      if (wealthDescription == String.Empty)
+      {
+        wealthDescription = "0";
+      }
+
       if (coinsQuantity == 1)
       {
         wealthDescription += " coin";

@@ -286,40 +286,51 @@ namespace Elements
       BinaryReader reader =
         new BinaryReader(System.IO.File.Open(filename, FileMode.Open));
 
-      string worldIdCheck = reader.ReadString();
-      if (worldIdCheck != "WorldData")
+      try
       {
+        string worldIdCheck = reader.ReadString();
+        if (worldIdCheck != "WorldData")
+        {
+          ForceMessage("Lord, the file you're trying to load seems to be corrupted.");
+
+          reader.Close();
+
+          return false;
+        }
+
+        int worldVersionCheck = reader.ReadInt32();
+        if (worldVersionCheck != version)
+        {
+          ForceMessage("Lord, the file you're trying to load is of an older version.");
+
+          reader.Close();
+
+          return false;
+        }
+
+        Connect();
+
+        string storyType = reader.ReadString();
+        story = (Story)Assembly.GetExecutingAssembly().CreateInstance(storyType);
+        story.Load(reader);
+        story.Start(false);
+
+        date.Load(reader);
+        weather.Load(reader);
+        economics.Load(reader);
+        activeManor.Load(reader);
+        player = activeManor.Owner;
+
+        reader.Close();
+      }
+      catch (IOException)
+      {
+        reader.Close();
+
         ForceMessage("Lord, the file you're trying to load seems to be corrupted.");
 
-        reader.Close();
-
         return false;
       }
-
-      int worldVersionCheck = reader.ReadInt32();
-      if (worldVersionCheck != version)
-      {
-        ForceMessage("Lord, the file you're trying to load is of an older version.");
-
-        reader.Close();
-
-        return false;
-      }
-
-      Connect();
-
-      string storyType = reader.ReadString();
-      story = (Story)Assembly.GetExecutingAssembly().CreateInstance(storyType);
-      story.Load(reader);
-      story.Start(false);
-
-      date.Load(reader);
-      weather.Load(reader);
-      economics.Load(reader);
-      activeManor.Load(reader);
-      player = activeManor.Owner;
-
-      reader.Close();
 
       ForceMessage("Lord, your game has been loaded successfully.");
 
@@ -534,10 +545,11 @@ namespace Elements
 
       float lastTry = (float)random.NextDouble();
       int consecutionOfEvents = 0;
-      while (lastTry < probability)
+      float consecutionProbability = probability;
+      while (lastTry < consecutionProbability)
       {
         consecutionOfEvents++;
-        probability *= probability;
+        consecutionProbability *= probability;
       }
 
       return consecutionOfEvents;
