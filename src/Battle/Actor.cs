@@ -308,7 +308,7 @@ namespace Battle
           int leftPathCount = (int)Math.Round(path.Count*2.0f/3);
           if (leftPathCount != path.Count)
           {
-            path.RemoveRange(Path.Count - leftPathCount, leftPathCount);
+            path.RemoveRange(leftPathCount, Path.Count - leftPathCount);
           }
         }
       }

@@ -35,58 +35,63 @@ namespace Battle
 			// Try to open file for reading
 			BinaryReader reader = new BinaryReader(File.Open(filename, FileMode.Open));
 
-			// Test header
-			if (reader.ReadInt32() != headerId)
-				throw new Exception("Wrong file format");
-			if (reader.ReadInt32() != version)
-				throw new Exception("Wrong file version");
-
-			// Size of texture
-			Point texSize = new Point(reader.ReadInt32(), reader.ReadInt32());
-			reader.ReadInt32(); // frame size
-			// Skins and vertices
-			int skinCount = reader.ReadInt32();
-			int vertexCount = reader.ReadInt32();
-			// Texture coordinates and triangles
-			int texCoordCount = reader.ReadInt32();
-			int triangleCount = reader.ReadInt32();
-			reader.ReadInt32(); // command count
-			// Frames
-			int frameCount = reader.ReadInt32();
-			int skinOffset = reader.ReadInt32();
-			int texCoordOffset = reader.ReadInt32();
-			int triangleOffset = reader.ReadInt32();
-			int frameOffset = reader.ReadInt32();
-			reader.ReadInt32(); // command offset
-
-			// Read data
-			reader.BaseStream.Seek(skinOffset, SeekOrigin.Begin);
-			skins = new Skin[skinCount];
-			for (int i = 0; i < skinCount; i ++)
-				skins[i].Read(reader);
-
-			// Read texture coordinates
-			reader.BaseStream.Seek(texCoordOffset, SeekOrigin.Begin);
-			TexCoord[] coords = new TexCoord[texCoordCount];
-			for (int i = 0; i < texCoordCount; i ++)
-				coords[i].Read(reader, texSize);
-
-			// Read triangles
-			reader.BaseStream.Seek(triangleOffset, SeekOrigin.Begin);
-			triangles = new Triangles();
-			triangles.Read(reader, triangleCount, coords);
-			
-			// Read frames
-			reader.BaseStream.Seek(frameOffset, SeekOrigin.Begin);
-			frames = new Frame[frameCount];
-			for (int i = 0; i < frameCount; i ++)
+			try
 			{
-				frames[i].Read(reader, vertexCount);
-				frames[i].SplitCorners(triangles.VertexIndices);
-			}
+				// Test header
+				if (reader.ReadInt32() != headerId)
+					throw new Exception("Wrong file format");
+				if (reader.ReadInt32() != version)
+					throw new Exception("Wrong file version");
 
-			// Close stream
-			reader.Close();
+				// Size of texture
+				Point texSize = new Point(reader.ReadInt32(), reader.ReadInt32());
+				reader.ReadInt32(); // frame size
+				// Skins and vertices
+				int skinCount = reader.ReadInt32();
+				int vertexCount = reader.ReadInt32();
+				// Texture coordinates and triangles
+				int texCoordCount = reader.ReadInt32();
+				int triangleCount = reader.ReadInt32();
+				reader.ReadInt32(); // command count
+				// Frames
+				int frameCount = reader.ReadInt32();
+				int skinOffset = reader.ReadInt32();
+				int texCoordOffset = reader.ReadInt32();
+				int triangleOffset = reader.ReadInt32();
+				int frameOffset = reader.ReadInt32();
+				reader.ReadInt32(); // command offset
+
+				// Read data
+				reader.BaseStream.Seek(skinOffset, SeekOrigin.Begin);
+				skins = new Skin[skinCount];
+				for (int i = 0; i < skinCount; i ++)
+					skins[i].Read(reader);
+
+				// Read texture coordinates
+				reader.BaseStream.Seek(texCoordOffset, SeekOrigin.Begin);
+				TexCoord[] coords = new TexCoord[texCoordCount];
+				for (int i = 0; i < texCoordCount; i ++)
+					coords[i].Read(reader, texSize);
+
+				// Read triangles
+				reader.BaseStream.Seek(triangleOffset, SeekOrigin.Begin);
+				triangles = new Triangles();
+				triangles.Read(reader, triangleCount, coords);
+			
+				// Read frames
+				reader.BaseStream.Seek(frameOffset, SeekOrigin.Begin);
+				frames = new Frame[frameCount];
+				for (int i = 0; i < frameCount; i ++)
+				{
+					frames[i].Read(reader, vertexCount);
+					frames[i].SplitCorners(triangles.VertexIndices);
+				}
+			}
+			finally
+			{
+				// Close stream
+				reader.Close();
+			}
 		}
 
 		/// <summary>

@@ -13,6 +13,8 @@ namespace Battle
 	{
 		private static bool initialized = false;
 		private static IntPtr deviceContext;
+		private static IntPtr renderingContext;
+		private static IntPtr windowHandle;
 
 		// Initializes the OpenGL context.
 		public static void Init(IntPtr handle)
@@ -26,6 +28,7 @@ namespace Battle
 			pfd.iLayerType = Gdi.PFD_MAIN_PLANE;
 
 			// Get a device context.
+			windowHandle = handle;
 			deviceContext = User.GetDC(handle);
 			if (deviceContext == IntPtr.Zero)
 			{
@@ -49,7 +52,7 @@ namespace Battle
 			}
 
 			// Create the OpenGL context.
-			IntPtr renderingContext = Wgl.wglCreateContext(deviceContext);
+			renderingContext = Wgl.wglCreateContext(deviceContext);
 			if (renderingContext == IntPtr.Zero)
 			{
 				System.Windows.Forms.MessageBox.Show("Can't Create A GL Rendering Context.", "ERROR", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
@@ -76,6 +79,8 @@ namespace Battle
 		public static void ShutDown()
 		{
 			Wgl.wglMakeCurrent(IntPtr.Zero, IntPtr.Zero);
+			Wgl.wglDeleteContext(renderingContext);
+			User.ReleaseDC(windowHandle, deviceContext);
 			initialized = false;
 		}
 
@@ -109,6 +114,7 @@ namespace Battle
 			Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_LINEAR);
 			Gl.glTexImage2D(Gl.GL_TEXTURE_2D, 0, Gl.GL_RGBA, img.Width, img.Height, 0, Gl.GL_RGBA, Gl.GL_UNSIGNED_BYTE, data);
 			Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
+			img.Dispose();
 			return result;
 		}
 

@@ -25,7 +25,7 @@ namespace Battle
 			d.GetChars(letters, 0, 64, chars, 0);
 			StringBuilder builder = new StringBuilder();
 			builder.Append(chars, 0, 64);
-			name = builder.ToString();
+			name = builder.ToString().Split('\0')[0];
 		}
 	}
 }

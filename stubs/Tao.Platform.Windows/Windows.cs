@@ -92,6 +92,12 @@ namespace Tao.Platform.Windows
 		{
 			return Display == IntPtr.Zero ? IntPtr.Zero : windowHandle;
 		}
+
+		// The window is its own device context, so there is nothing to release.
+		public static bool ReleaseDC(IntPtr windowHandle, IntPtr deviceContext)
+		{
+			return deviceContext == windowHandle;
+		}
 	}
 
 	public static class Wgl
@@ -107,6 +113,12 @@ namespace Tao.Platform.Windows
 		public static bool wglMakeCurrent(IntPtr deviceContext, IntPtr renderingContext)
 		{
 			return Glx.glXMakeCurrent(User.Display, deviceContext, renderingContext);
+		}
+
+		public static bool wglDeleteContext(IntPtr renderingContext)
+		{
+			Glx.glXDestroyContext(User.Display, renderingContext);
+			return true;
 		}
 	}
 }
