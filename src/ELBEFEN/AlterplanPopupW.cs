@@ -52,7 +52,7 @@ namespace ELBEFEN {
             buildings[0] = -1;
             destBuildings = new Rectangle[buildings.Length];
             this.destArea = new Rectangle(GUI.Current.Alterplan.DestArea.X
-                + (GUI.Current.Alterplan.DestArea.Height - width) / 2,
+                + (GUI.Current.Alterplan.DestArea.Width - width) / 2,
                 GUI.Current.Alterplan.DestArea.Y + (GUI.Current.Alterplan.DestArea.Height - 10 - destBuildings.Length * 40) / 2,
                 width, 10 + destBuildings.Length * 40);
             this.destBody = new Rectangle(destArea.X + 4, destArea.Y + 4, destArea.Width - 8, destBuildings.Length * 40);

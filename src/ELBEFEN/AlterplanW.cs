@@ -126,6 +126,7 @@ namespace ELBEFEN {
             imAtt.SetColorKey(Color.FromArgb(0, 0, 0), Color.FromArgb(110, 110, 110));
             g.DrawImage(GUI.Current.bitmapEdge, destArea, 0, 0,
                 GUI.Current.bitmapEdge.Width, GUI.Current.bitmapEdge.Height, GraphicsUnit.Pixel, imAtt);
+            imAtt.Dispose();
             for (int i = 0; i < 12; i++) {
                 if (this.iconOver[i])
                     g.DrawImage(getImage(actions[i], true), destIcons[i], 0, 0, GUI.Current.bitmapNone.Width,
@@ -133,7 +134,9 @@ namespace ELBEFEN {
                 else
                     g.DrawImage(getImage(actions[i], false), destIcons[i], 0, 0, GUI.Current.bitmapNone.Width,
                         GUI.Current.bitmapNone.Height, GraphicsUnit.Pixel);
-                g.DrawRectangle(new Pen(Color.FromArgb(130, 86, 48), 2), destIcons[i]);
+                Pen edge = new Pen(Color.FromArgb(130, 86, 48), 2);
+                g.DrawRectangle(edge, destIcons[i]);
+                edge.Dispose();
             }
             if (closeOver) 
                 g.DrawImage(GUI.Current.bitmapAlterplanCloseOver, destClose);

@@ -119,7 +119,8 @@ namespace ELBEFEN
 					oreValue = amountValue*5;
 				}
 				//fill specified area with regular texture
-				g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+				using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+					g.FillRectangle(brush, destArea);
 				//draw a border
 				g.DrawRectangle(Pens.Black, destArea);
 				//draw a body outside specified area
@@ -163,7 +164,8 @@ namespace ELBEFEN
 				//horse costs 2 gold
 				goldValue = amountValue*2;
 				//fill specified area with regular texture
-				g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+				using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+					g.FillRectangle(brush, destArea);
 				//draw a border
 				g.DrawRectangle(Pens.Black, destArea);
 				//draw a body outside specified area
@@ -198,7 +200,8 @@ namespace ELBEFEN
 				return;
 			}
 			//fill specified area with regular texture
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+				g.FillRectangle(brush, destArea);
 			//draw a border
 			g.DrawRectangle(Pens.Black, destArea);
 			//draw a body outside specified area

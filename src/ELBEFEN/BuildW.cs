@@ -89,7 +89,7 @@ namespace ELBEFEN
 			this.location = location;
 			this.width = 304;
 
-			this.sDescription = System.IO.File.OpenText(pathDescription).ReadToEnd().Split('%');
+			this.sDescription = System.IO.File.ReadAllText(pathDescription).Split('%');
 
 			Init();
 
@@ -212,7 +212,7 @@ namespace ELBEFEN
 			destBuildPrice[0, 1] = new Rectangle(destBuildIcons[0, 0].Right + 8, (destBuildPrice[0, 0].Y), numberWidth, textHeight);
 			destBuildIcons[0, 1] = new Rectangle(destBuildPrice[0, 1].Right + 4, destBuildIcons[0, 0].Y, GUI.Current.bitmapStoneIcon.Width, GUI.Current.bitmapStoneIcon.Height);
 			destBuildPrice[0, 2] = new Rectangle(destBuildIcons[0, 1].Right + 8, (destBuildPrice[0, 0].Y), numberWidth, textHeight);
-			destBuildIcons[0, 2] = new Rectangle(destBuildPrice[0, 2].Right + 4, destBuildPrice[0, 2].Y + (destBuildPrice[0, 2].Height - GUI.Current.goldIcon.Height) / 2, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Width);
+			destBuildIcons[0, 2] = new Rectangle(destBuildPrice[0, 2].Right + 4, destBuildPrice[0, 2].Y + (destBuildPrice[0, 2].Height - GUI.Current.goldIcon.Height) / 2, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Height);
 			
 			// lets fill in the rest of the rectangles!
 			for(int i = 1; i < destBuild.Length; i++)
@@ -227,13 +227,14 @@ namespace ELBEFEN
 					destBuildPrice[i, 1] = new Rectangle(destBuildIcons[i, 0].Right + 8, (destBuildPrice[i, 0].Y), numberWidth, textHeight);
 					destBuildIcons[i, 1] = new Rectangle(destBuildPrice[i, 1].Right + 4, destBuildIcons[i, 0].Y, GUI.Current.bitmapStoneIcon.Width, GUI.Current.bitmapStoneIcon.Height);
 					destBuildPrice[i, 2] = new Rectangle(destBuildIcons[i, 1].Right + 8, (destBuildPrice[i, 0].Y), numberWidth, textHeight);
-					destBuildIcons[i, 2] = new Rectangle(destBuildPrice[i, 2].Right + 4, destBuildPrice[i, 2].Y + (destBuildPrice[i, 2].Height - GUI.Current.goldIcon.Height) / 2, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Width);
+					destBuildIcons[i, 2] = new Rectangle(destBuildPrice[i, 2].Right + 4, destBuildPrice[i, 2].Y + (destBuildPrice[i, 2].Height - GUI.Current.goldIcon.Height) / 2, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Height);
 				}
 		}
 
 		public override void Draw(System.Drawing.Graphics g)
 		{
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), this.destArea);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+				g.FillRectangle(brush, this.destArea);
 			g.DrawRectangle(Pens.Black, this.destArea);
 			g.DrawImage(GUI.Current.bitmapTitle, this.destTitle);
 			g.DrawRectangle(Pens.Black, this.destBody);
@@ -262,6 +263,7 @@ namespace ELBEFEN
 					g.DrawImage(GUI.Current.bitmapWoodIcon, destBuildIcons[i, 0], 0, 0, GUI.Current.bitmapWoodIcon.Width, GUI.Current.bitmapWoodIcon.Height, GraphicsUnit.Pixel, ia);
 					g.DrawImage(GUI.Current.bitmapStoneIcon, destBuildIcons[i, 1], 0, 0, GUI.Current.bitmapStoneIcon.Width, GUI.Current.bitmapStoneIcon.Height, GraphicsUnit.Pixel, ia);
 					g.DrawImage(GUI.Current.goldIcon, destBuildIcons[i, 2], 0, 0, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Height, GraphicsUnit.Pixel, ia);
+					ia.Dispose();
 
 					switch(buildings[i])
 					{
@@ -591,8 +593,9 @@ namespace ELBEFEN
 						OnMouseMoveEvent((i+1)*10 + 1);
 
 					overBuildButton = true;
-					break;
 				}
+				else if(Over[i+1])
+					OnMouseMoveEvent((i+1)*10);
 
 			if(destClose.Contains(e.X, e.Y))
 			{

@@ -85,7 +85,8 @@ namespace ELBEFEN
 
         private void Init()
         {
-            Graphics g = Graphics.FromImage(new System.Drawing.Bitmap(2, 2));
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(2, 2);
+            Graphics g = Graphics.FromImage(bitmap);
             destArea = new Rectangle(location.X, location.Y, width, height);
             destTitle = new Rectangle(destArea.X, destArea.Y + 4, destArea.Width, GUI.Current.bitmapClose.Height);
             destClose = new Rectangle(destTitle.Right - GUI.Current.bitmapClose.Width - 8, destTitle.Y, GUI.Current.bitmapClose.Width, GUI.Current.bitmapClose.Height);
@@ -97,7 +98,7 @@ namespace ELBEFEN
             destGoldValue = new Rectangle(destPrice.X, destPrice.Bottom, goldWidth, coinHeight);
             destGoldIcon = new Rectangle(destGoldValue.Right + 4, destGoldValue.Y + (destGoldValue.Height - GUI.Current.goldIcon.Height) / 2, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Height);
             destSilverValue = new Rectangle(destGoldIcon.Right + 8, destGoldValue.Y, silverWidth, coinHeight);
-            destSilverIcon = new Rectangle(destSilverValue.Right + 4, destSilverValue.Y + (destSilverValue.Height - GUI.Current.copperIcon.Height) / 2, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height);
+            destSilverIcon = new Rectangle(destSilverValue.Right + 4, destSilverValue.Y + (destSilverValue.Height - GUI.Current.silverIcon.Height) / 2, GUI.Current.silverIcon.Width, GUI.Current.silverIcon.Height);
             destCopperValue = new Rectangle(destSilverIcon.Right + 8, destGoldValue.Y, copperWidth, coinHeight);
             destCopperIcon = new Rectangle(destCopperValue.Right + 4, destCopperValue.Y + (destCopperValue.Height - GUI.Current.copperIcon.Height) / 2, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height);
 
@@ -105,11 +106,14 @@ namespace ELBEFEN
             destAmountValue = new Rectangle(destAmount.X, destAmount.Bottom, 90, coinHeight);
             destReset = new Rectangle(destAmountValue.Right + 8, destAmountValue.Y, GUI.Current.bitmapBuySellReset.Width, destAmountValue.Height);
             destButton = new Rectangle(destAmountValue.X, destAmountValue.Bottom + 8, GUI.Current.bitmapBuySellButton.Width, 20);
+            g.Dispose();
+            bitmap.Dispose();
         }
 
         public override void Draw(Graphics g)
         {
-            g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+            using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+                g.FillRectangle(brush, destArea);
             g.DrawRectangle(Pens.Black, destArea);
 
             g.DrawImage(GUI.Current.bitmapTitle, destTitle);
@@ -150,6 +154,7 @@ namespace ELBEFEN
             g.DrawImage(GUI.Current.goldIcon, destGoldIcon, 0, 0, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Height, GraphicsUnit.Pixel, imgAttr);
             g.DrawImage(GUI.Current.silverIcon, destSilverIcon, 0, 0, GUI.Current.silverIcon.Width, GUI.Current.silverIcon.Height, GraphicsUnit.Pixel, imgAttr);
             g.DrawImage(GUI.Current.copperIcon, destCopperIcon, 0, 0, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height, GraphicsUnit.Pixel, imgAttr);
+            imgAttr.Dispose();
 
             g.DrawImage(GUI.Current.bitmapValues, destGoldValue);
             g.DrawRectangle(Pens.Black, destGoldValue);

@@ -48,7 +48,8 @@ namespace ELBEFEN
             g.DrawString("Back", GUI.Current.fontTitles, Brushes.Black, new Rectangle(destButton.X + (destButton.Width - (int)g.MeasureString("Back", GUI.Current.fontTitles).Width) / 2, destButton.Y, destButton.Width, destButton.Height));
 
             // Draws the progammers and artists
-            g.DrawString("Designer:\n\tAlex\n\nArtist:\n\tSam\n\nProgrammers:\n\tAlex\n\tSam\n\nSpecial thanks to:\n\tRobin\t\tKim\n\tJordan\t\tCasey", GUI.Current.fontTitles, Brushes.Black, new Rectangle(destArea.X + (destArea.Width - (int)g.MeasureString("Special thanks:\t\tMorgan\n\t\t\tTaylor-Lee", GUI.Current.fontTitles).Width) / 2, destArea.Y, destArea.Width, destArea.Height));
+            string credits = "Designer:\n\tAlex\n\nArtist:\n\tSam\n\nProgrammers:\n\tAlex\n\tSam\n\nSpecial thanks to:\n\tRobin\t\tKim\n\tJordan\t\tCasey";
+            g.DrawString(credits, GUI.Current.fontTitles, Brushes.Black, new Rectangle(destArea.X + (destArea.Width - (int)g.MeasureString(credits, GUI.Current.fontTitles).Width) / 2, destArea.Y, destArea.Width, destArea.Height));
         }
         public override void Close()
         {

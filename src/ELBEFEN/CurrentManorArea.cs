@@ -200,7 +200,8 @@ namespace ELBEFEN
         /// </summary>
         private void Init()
         {
-            Graphics g = Graphics.FromImage(new Bitmap(2, 2));
+            Bitmap bitmap = new Bitmap(2, 2);
+            Graphics g = Graphics.FromImage(bitmap);
 
             this.destArea = new Rectangle(location.X, location.Y, width, height);
 
@@ -213,7 +214,7 @@ namespace ELBEFEN
             this.destGoldValue = new Rectangle(destTreasury.X + 4, destTreasury.Bottom + 8, 60, valueHeight);
             this.destGoldIcon = new Rectangle(destGoldValue.Right + 2, destGoldValue.Y + (destGoldValue.Height - GUI.Current.goldIcon.Height) / 2, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Height);
             this.destSilverValue = new Rectangle(destGoldIcon.Right + 4, destGoldValue.Y, 22, valueHeight);
-            this.destSilverIcon = new Rectangle(destSilverValue.Right + 2, destSilverValue.Y + (destSilverValue.Height - GUI.Current.copperIcon.Height) / 2, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height);
+            this.destSilverIcon = new Rectangle(destSilverValue.Right + 2, destSilverValue.Y + (destSilverValue.Height - GUI.Current.silverIcon.Height) / 2, GUI.Current.silverIcon.Width, GUI.Current.silverIcon.Height);
             this.destCopperValue = new Rectangle(destSilverIcon.Right + 4, destGoldValue.Y, 22, valueHeight);
             this.destCopperIcon = new Rectangle(destCopperValue.Right + 2, destCopperValue.Y + (destCopperValue.Height - GUI.Current.copperIcon.Height) / 2, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height);
 
@@ -232,6 +233,8 @@ namespace ELBEFEN
             this.destSerfCountValue = new Rectangle(destArea.Right - valueWidth - 4, destSerfCount.Y, valueWidth, marginVertical);
             this.destSerfMoodValue = new Rectangle(destArea.Right - valueWidth - 4, destSerfMood.Y, valueWidth, marginVertical);
             this.destFoodCountValue = new Rectangle(destArea.Right - valueWidth - 4, destFoodCount.Y, valueWidth, marginVertical);
+            g.Dispose();
+            bitmap.Dispose();
         }
         #endregion
 
@@ -258,6 +261,7 @@ namespace ELBEFEN
             g.DrawImage(GUI.Current.goldIcon, destGoldIcon, 0, 0, GUI.Current.goldIcon.Width, GUI.Current.goldIcon.Height, GraphicsUnit.Pixel, a);
             g.DrawImage(GUI.Current.silverIcon, destSilverIcon, 0, 0, GUI.Current.silverIcon.Width, GUI.Current.silverIcon.Height, GraphicsUnit.Pixel, a);
             g.DrawImage(GUI.Current.copperIcon, destCopperIcon, 0, 0, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height, GraphicsUnit.Pixel, a);
+            a.Dispose();
             g.DrawImage(GUI.Current.bitmapValues, destGoldValue);
             g.DrawImage(GUI.Current.bitmapValues, destSilverValue);
             g.DrawImage(GUI.Current.bitmapValues, destCopperValue);

@@ -37,7 +37,8 @@ namespace ELBEFEN
 
 		void Init()
 		{
-			Graphics g = Graphics.FromImage (new Bitmap(1, 1));
+			Bitmap bitmap = new Bitmap(1, 1);
+			Graphics g = Graphics.FromImage (bitmap);
 
 			destArea = new Rectangle (location.X, location.Y, this.width, this.height);
 
@@ -46,6 +47,8 @@ namespace ELBEFEN
 			destClericalReputation = new Rectangle (destSecularReputation.X, destSecularReputation.Bottom + 4, (int)g.MeasureString (sClericalReputation, GUI.Current.fontSmall).Width + 2, (int) g.MeasureString(sClericalReputation, GUI.Current.fontSmall).Height);
 			destSecularReputationValue = new Rectangle (destArea.Right - 30 - 4, destSecularReputation.Y, 30, destSecularReputation.Height);
 			destClericalReputationValue = new Rectangle (destArea.Right - 30 - 4, destClericalReputation.Y, 30, destClericalReputation.Height);
+			g.Dispose();
+			bitmap.Dispose();
 		}
 
 		public void Draw(Graphics g)

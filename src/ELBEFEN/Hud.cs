@@ -50,7 +50,8 @@ namespace ELBEFEN
 		/// <param name="g">Graphics in that HUD drawes.</param>
 		public override void Draw(Graphics g)
 		{			
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+				g.FillRectangle(brush, destArea);
 			g.DrawRectangle(Pens.Black, destArea);
 
 			global.Draw(g);
@@ -129,6 +130,10 @@ namespace ELBEFEN
             set
             {
 				this.location = value;
+				global.Location = new Point(location.X + 4, location.Y + 4);
+				currentManor.Location = new Point(location.X + 4, global.DestArea.Bottom + 2);
+				weatherDate.Location = new Point(location.X + 4, currentManor.DestArea.Bottom + 2);
+				endTurn.Location = new Point(location.X + 4, weatherDate.DestArea.Bottom + 2);
                 Init();    
             }
 		}

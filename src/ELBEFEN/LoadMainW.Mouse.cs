@@ -164,6 +164,12 @@ namespace ELBEFEN
 				if(this.Over[7])
 					this.OnMouseOverEvent(70);
 			}
+			else
+			{
+				for(int i=4;i<9;i++)
+					if(this.Over[i])
+						this.OnMouseOverEvent(i*10);
+			}
 		}
 		#endregion
 	}

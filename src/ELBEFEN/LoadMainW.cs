@@ -74,10 +74,14 @@ namespace ELBEFEN
 		}
 		public override void Draw(Graphics g)
 		{
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapF),destArea);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+				g.FillRectangle(brush, destArea);
 			g.DrawRectangle(Pens.Black, destBody);
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapValues), destList);
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapValues), destFile);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapValues))
+			{
+				g.FillRectangle(brush, destList);
+				g.FillRectangle(brush, destFile);
+			}
 
 			g.DrawRectangle(Pens.Black, destArea);
 			if(over[0])

@@ -20,9 +20,10 @@ namespace ELBEFEN
 
 		public override void Draw(Graphics g)
 		{
-				g.FillRectangle(
-					new TextureBrush(GUI.Current.bitmapF),
-					destArea);
+				using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+					g.FillRectangle(
+						brush,
+						destArea);
 				
 				g.DrawImage(
 					GUI.Current.bitmapTitle, this.destTitle);
@@ -30,13 +31,16 @@ namespace ELBEFEN
 				//body
 				g.DrawRectangle(Pens.Black, destBody);
 
-				g.FillRectangle(
-					new TextureBrush(GUI.Current.bitmapValues),
-					destList);
+				using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapValues))
+				{
+					g.FillRectangle(
+						brush,
+						destList);
 
-				g.FillRectangle(
-					new TextureBrush(GUI.Current.bitmapValues),
-					destFile);
+					g.FillRectangle(
+						brush,
+						destFile);
+				}
 				//frame	
 				g.DrawRectangle(Pens.Black, destArea);
 
@@ -659,6 +663,12 @@ namespace ELBEFEN
 					this.OnMouseOverEvent(60);
 				if(Over[7])
 					this.OnMouseOverEvent(70);
+			}
+			else
+			{
+				for(int i = 4; i < 9; i++)
+					if(Over[i])
+						this.OnMouseOverEvent(i*10);
 			}
 		}
 
