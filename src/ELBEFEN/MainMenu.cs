@@ -24,8 +24,9 @@ namespace ELBEFEN
 				(GUI.Current.GuiStore[3] as IGui).Draw(g);
 			
 
-			g.DrawString("29.11.06DevTeam\tbuild_X.XX_Enjoy", new Font("Arial", 7),
-				Brushes.Black, destState);
+			using (Font font = new Font("Arial", 7))
+				g.DrawString("29.11.06DevTeam\tbuild_X.XX_Enjoy", font,
+					Brushes.Black, destState);
 		}
 
 	

@@ -48,7 +48,8 @@ namespace ELBEFEN
         #region Overridden
         public override void Draw(Graphics g)
         {            
-            g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+            using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+                g.FillRectangle(brush, destArea);
             g.DrawRectangle(Pens.Black, destArea);
             
             // Body

@@ -191,7 +191,8 @@ namespace ELBEFEN
 
 		private void Init(string message, string[] replyVariants)
 		{
-			Graphics graphics = Graphics.FromImage(new Bitmap(2, 2));
+			Bitmap bitmap = new Bitmap(2, 2);
+			Graphics graphics = Graphics.FromImage(bitmap);
 			destArea = new Rectangle(location, new Size(0, 0));
 			string text = formatMessage(message, 20);
 			this.message = text;
@@ -236,11 +237,14 @@ namespace ELBEFEN
 			destT = new Rectangle(new Point(destArea.Left, destArea.Top), GUI.Current.bitmapT.Size);
 			destR = new Rectangle(new Point(destArea.Right - GUI.Current.bitmapR.Width, destArea.Top), GUI.Current.bitmapR.Size);
 			destB = new Rectangle(new Point(destArea.Right - GUI.Current.bitmapB.Width, destArea.Bottom - GUI.Current.bitmapB.Height), GUI.Current.bitmapB.Size);
+			graphics.Dispose();
+			bitmap.Dispose();
 		}
 
 		private void Init(string message)
 		{
-			Graphics graphics = Graphics.FromImage(new Bitmap(2, 2));
+			Bitmap bitmap = new Bitmap(2, 2);
+			Graphics graphics = Graphics.FromImage(bitmap);
 			string text = formatMessage(message, 20);
 			if (text.Split('\n').Length < 4)
 			{
@@ -281,6 +285,8 @@ namespace ELBEFEN
 			destR = new Rectangle(new Point(destArea.Right - GUI.Current.bitmapR.Width, destArea.Top), GUI.Current.bitmapR.Size);
 			destB = new Rectangle(new Point(destArea.Right - GUI.Current.bitmapB.Width, destArea.Bottom - GUI.Current.bitmapB.Height), GUI.Current.bitmapB.Size);
 			destMessageClose = new Rectangle(new Point(destArea.Right - GUI.Current.bitmapMessageClose.Width - GUI.Current.bitmapB.Width, destArea.Bottom - GUI.Current.bitmapMessageClose.Height - GUI.Current.bitmapB.Height), GUI.Current.bitmapMessageClose.Size);
+			graphics.Dispose();
+			bitmap.Dispose();
 		}
 
 		private string formatMessage(string message, int limit)
@@ -328,7 +334,8 @@ namespace ELBEFEN
 				string[] lines = message.Split('\n');
 				ImageAttributes imageAttributes = new ImageAttributes();
 				imageAttributes.SetColorKey(Color.FromArgb(0, 0, 0), Color.FromArgb(10, 10, 10));
-				g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+				using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+					g.FillRectangle(brush, destArea);
 				if (story)
 				{
 					g.DrawImage(GUI.Current.bitmapMessageStory, new Rectangle(destArea.X + (destArea.Width - GUI.Current.bitmapMessageStory.Width) / 2, destArea.Y + (destArea.Height - GUI.Current.bitmapMessageStory.Height) / 2, GUI.Current.bitmapMessageStory.Width, GUI.Current.bitmapMessageStory.Height));
@@ -347,9 +354,10 @@ namespace ELBEFEN
 				g.DrawImage(GUI.Current.bitmapT, destT, 0, 0, GUI.Current.bitmapT.Width, GUI.Current.bitmapT.Height, GraphicsUnit.Pixel, imageAttributes);
 				g.DrawImage(GUI.Current.bitmapR, destR, 0, 0, GUI.Current.bitmapR.Width, GUI.Current.bitmapR.Height, GraphicsUnit.Pixel, imageAttributes);
 				g.DrawImage(GUI.Current.bitmapB, destB, 0, 0, GUI.Current.bitmapB.Width, GUI.Current.bitmapB.Height, GraphicsUnit.Pixel, imageAttributes);
+				imageAttributes.Dispose();
 				for (int k = 0; k < lines.Length; k++)
 				{
-					g.DrawString(lines[k], GUI.Current.fontSmall, new SolidBrush(Color.Black), (float)(destT.Right + 5), (float)(destT.Bottom + 5 + (4 + (int)GUI.Current.fontSmall.GetHeight()) * k));
+					g.DrawString(lines[k], GUI.Current.fontSmall, Brushes.Black, (float)(destT.Right + 5), (float)(destT.Bottom + 5 + (4 + (int)GUI.Current.fontSmall.GetHeight()) * k));
 				}
 				if (closeOver)
 				{
@@ -364,7 +372,8 @@ namespace ELBEFEN
 			string[] messageLines = message.Split('\n');
 			ImageAttributes replyAttributes = new ImageAttributes();
 			replyAttributes.SetColorKey(Color.FromArgb(0, 0, 0), Color.FromArgb(10, 10, 10));
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+				g.FillRectangle(brush, destArea);
 			for (int l = 0; l < destArea.Width / GUI.Current.bitmapMT.Width; l++)
 			{
 				g.DrawImage(GUI.Current.bitmapMT, new Rectangle(new Point(destArea.Left + GUI.Current.bitmapMT.Width * l, destArea.Top), GUI.Current.bitmapMT.Size), 0, 0, GUI.Current.bitmapMT.Width, GUI.Current.bitmapMT.Height, GraphicsUnit.Pixel, replyAttributes);
@@ -379,20 +388,21 @@ namespace ELBEFEN
 			g.DrawImage(GUI.Current.bitmapT, destT, 0, 0, GUI.Current.bitmapT.Width, GUI.Current.bitmapT.Height, GraphicsUnit.Pixel, replyAttributes);
 			g.DrawImage(GUI.Current.bitmapR, destR, 0, 0, GUI.Current.bitmapR.Width, GUI.Current.bitmapR.Height, GraphicsUnit.Pixel, replyAttributes);
 			g.DrawImage(GUI.Current.bitmapB, destB, 0, 0, GUI.Current.bitmapB.Width, GUI.Current.bitmapB.Height, GraphicsUnit.Pixel, replyAttributes);
+			replyAttributes.Dispose();
 			for (int n = 0; n < messageLines.Length; n++)
 			{
-				g.DrawString(messageLines[n], GUI.Current.fontSmall, new SolidBrush(Color.Black), (float)(destT.Right + 5), (float)(destT.Bottom + 5 + (4 + (int)GUI.Current.fontSmall.GetHeight()) * n));
+				g.DrawString(messageLines[n], GUI.Current.fontSmall, Brushes.Black, (float)(destT.Right + 5), (float)(destT.Bottom + 5 + (4 + (int)GUI.Current.fontSmall.GetHeight()) * n));
 			}
 			for (int r = 0; r < replyVariants.Length; r++)
 			{
 				g.DrawImage(GUI.Current.listIcon, destListIcon[r], 0, 0, GUI.Current.listIcon.Width, GUI.Current.listIcon.Height, GraphicsUnit.Pixel);
 				if (r == replyOver)
 				{
-					g.DrawString(replyVariants[r], GUI.Current.fontSmall, new SolidBrush(Color.Goldenrod), new Point(destReplyVariants[r].X + GUI.Current.listIcon.Width + 2, destReplyVariants[r].Y));
+					g.DrawString(replyVariants[r], GUI.Current.fontSmall, Brushes.Goldenrod, new Point(destReplyVariants[r].X + GUI.Current.listIcon.Width + 2, destReplyVariants[r].Y));
 				}
 				else
 				{
-					g.DrawString(replyVariants[r], GUI.Current.fontSmall, new SolidBrush(Color.Black), new Point(destReplyVariants[r].X + GUI.Current.listIcon.Width + 2, destReplyVariants[r].Y));
+					g.DrawString(replyVariants[r], GUI.Current.fontSmall, Brushes.Black, new Point(destReplyVariants[r].X + GUI.Current.listIcon.Width + 2, destReplyVariants[r].Y));
 				}
 			}
 		}

@@ -54,7 +54,8 @@ namespace ELBEFEN
 
         public override void Draw(Graphics g)
         {
-            g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+            using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+                g.FillRectangle(brush, destArea);
             g.DrawRectangle(Pens.Black, destArea);
             g.DrawRectangle(Pens.Black, destBody);
 

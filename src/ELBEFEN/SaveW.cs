@@ -77,12 +77,16 @@ namespace ELBEFEN
 		public override void Draw(Graphics g)
 		{
 			//background drawing
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapF),destArea);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+				g.FillRectangle(brush,destArea);
 			g.DrawImage(GUI.Current.bitmapTitle,destTitle);
 			g.DrawRectangle(Pens.Black,destBody);
 
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapValues),destList);
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapValues),destFile);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapValues))
+			{
+				g.FillRectangle(brush,destList);
+				g.FillRectangle(brush,destFile);
+			}
 			
 
 			g.DrawRectangle(Pens.Black,destArea);
@@ -276,7 +280,7 @@ namespace ELBEFEN
 		}
 		private void SaveW_SaveClickEvent()
 		{
-			if(fileName != null)
+			if(fileName != null && fileName.Length > 0)
 			{
 				string text = fileName.Replace("\n","");
 				if(text.Length > 4 && text.Remove(0,text.Length-4) == ".sav")
@@ -572,6 +576,11 @@ namespace ELBEFEN
 				if(Over[5])		OnMouseOverEvent(50);
 				if(Over[6])		OnMouseOverEvent(60);
 				if(Over[7])		OnMouseOverEvent(70);
+			}
+			else
+			{
+				for(int i=4;i<9;i++)
+					if(Over[i])	OnMouseOverEvent(i*10);
 			}
 		}
 		public void KeyPressEventHandler(Object s,KeyPressEventArgs e)

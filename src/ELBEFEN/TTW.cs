@@ -217,7 +217,8 @@ namespace ELBEFEN
         // Initialise all rectangles
         void Init()
         {
-            Graphics g = Graphics.FromImage(new Bitmap(2, 2));
+            Bitmap bitmap = new Bitmap(2, 2);
+            Graphics g = Graphics.FromImage(bitmap);
 
             int heightGoodsIcon = GUI.Current.bitmapWineIcon.Height;
             // The goods icon height is fixed. Otherwise some bitmaps got shifted out of sight.
@@ -317,6 +318,8 @@ namespace ELBEFEN
             this.destSwordsIcon = new Rectangle(destSwordsGoldValue.Left - GUI.Current.bitmapSwordsIcon.Width - 4, destSwordsGoldValue.Y + (destSwordsGoldValue.Height - GUI.Current.bitmapSwordsIcon.Height) / 2, GUI.Current.bitmapSwordsIcon.Width, GUI.Current.bitmapSwordsIcon.Height);
             this.destArmorIcon  = new Rectangle(destArmorGoldValue.Left  - GUI.Current.bitmapArmorIcon.Width  - 4, destArmorGoldValue.Y  + (destArmorGoldValue.Height  - GUI.Current.bitmapArmorIcon.Height)  / 2, GUI.Current.bitmapArmorIcon.Width, GUI.Current.bitmapArmorIcon.Height);
             this.destHorsesIcon  = new Rectangle(destHorsesGoldValue.Left  - GUI.Current.bitmapHorsesIcon.Width  - 4, destHorsesGoldValue.Y  + (destHorsesGoldValue.Height  - GUI.Current.bitmapHorsesIcon.Height)  / 2, GUI.Current.bitmapHorsesIcon.Width, GUI.Current.bitmapHorsesIcon.Height);
+            g.Dispose();
+            bitmap.Dispose();
         }
 
 
@@ -326,7 +329,8 @@ namespace ELBEFEN
         public override void Draw(Graphics g)
         {
             // Erase out old image
-            g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), destArea);
+            using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+                g.FillRectangle(brush, destArea);
             g.DrawRectangle(Pens.Black, destArea);
 
             // Draw Title and close
@@ -453,6 +457,7 @@ namespace ELBEFEN
             g.DrawImage(GUI.Current.bitmapSwordsIcon, destSwordsIcon, 0, 0, GUI.Current.bitmapSwordsIcon.Width, GUI.Current.bitmapSwordsIcon.Height, GraphicsUnit.Pixel, imageAttributes);
             g.DrawImage(GUI.Current.bitmapArmorIcon, destArmorIcon, 0, 0, GUI.Current.bitmapArmorIcon.Width, GUI.Current.bitmapArmorIcon.Height, GraphicsUnit.Pixel, imageAttributes);
             g.DrawImage(GUI.Current.bitmapHorsesIcon, destHorsesIcon, 0, 0, GUI.Current.bitmapHorsesIcon.Width, GUI.Current.bitmapHorsesIcon.Height, GraphicsUnit.Pixel, imageAttributes);
+            imageAttributes.Dispose();
             //Strings
             g.DrawString("Market", GUI.Current.fontTitles, Brushes.Black, destTitle);
             //Items

@@ -143,7 +143,8 @@ namespace ELBEFEN
 		/// </summary>
 		private void Init()
 		{
-			Graphics g = Graphics.FromImage(new Bitmap(2, 2));
+			Bitmap bitmap = new Bitmap(2, 2);
+			Graphics g = Graphics.FromImage(bitmap);
 
 			this.destArea = new Rectangle(this.location.X, this.location.Y, this.width, this.height);
 
@@ -208,6 +209,8 @@ namespace ELBEFEN
 			this.destOutputPartValue	= new Rectangle(this.destOutputPartHelp.Right + 18, this.destOutputPartHelp.Y + (this.destOutputPartHelp.Height - boxHeight) / 2, 38, boxHeight);
 			this.destIncreaseOutputPart	= new Rectangle(this.destOutputPart.Right - 20, this.destOutputPart.Bottom, GUI.Current.bitmapArrow1.Width, GUI.Current.bitmapArrow1.Height);
 			this.destDecreaseOutputPart	= new Rectangle(this.destIncreaseOutputPart.X, this.destIncreaseOutputPart.Bottom, GUI.Current.bitmapArrow0.Width, GUI.Current.bitmapArrow0.Height);
+			g.Dispose();
+			bitmap.Dispose();
 		}
 
 		#endregion
@@ -216,7 +219,8 @@ namespace ELBEFEN
 
 		public override void Draw(Graphics g)
 		{
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), this.destArea);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+				g.FillRectangle(brush, this.destArea);
 			g.DrawRectangle(Pens.Black, this.destArea);
 
 			g.DrawString(sHelp, GUI.Current.fontSmall, Brushes.Black, this.destOutputPartHelp);
@@ -264,6 +268,7 @@ namespace ELBEFEN
 			g.DrawImage(GUI.Current.copperIcon, this.destCourtChargeCopperIcon, 0, 0, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height, GraphicsUnit.Pixel, ia);
 			g.DrawImage(GUI.Current.copperIcon, this.destMillUsageCopperIcon, 0, 0, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height, GraphicsUnit.Pixel, ia);
 			g.DrawImage(GUI.Current.copperIcon, this.destTenantChangeCopperIcon, 0, 0, GUI.Current.copperIcon.Width, GUI.Current.copperIcon.Height, GraphicsUnit.Pixel, ia);
+			ia.Dispose();
 			
 			g.DrawImage(GUI.Current.bitmapValues, this.destBakeryUsageGoldValue);
 			g.DrawRectangle(Pens.Black, this.destBakeryUsageGoldValue);
@@ -915,7 +920,7 @@ namespace ELBEFEN
 					break;
 
 				case '&':
-					OnKeyPressedEvent(0);
+					OnKeyPressedEvent(1);
 					break;
 
 				case '(':

@@ -193,7 +193,8 @@ namespace ELBEFEN
 		
 		private void Init()
 		{
-			Graphics graphics = Graphics.FromImage(new Bitmap(2, 2));
+			Bitmap bitmap = new Bitmap(2, 2);
+			Graphics graphics = Graphics.FromImage(bitmap);
 			int valueWidth = 70;
 			int labelHeight = 16;
 			this.destArea = new System.Drawing.Rectangle(this.location.X, this.location.Y, this.width, this.height);
@@ -227,11 +228,14 @@ namespace ELBEFEN
 			this.destTrainHorses = new System.Drawing.Rectangle(this.destBody.X + 4, this.destForgeArmor.Bottom + 4, GUI.Current.bitmapWarehouseButton.Width, 16);
 			this.destEquipKnights = new System.Drawing.Rectangle(this.destBody.X + 4, this.destTrainHorses.Bottom + 12, GUI.Current.bitmapWarehouseButton.Width, 16);
 			this.destFeast = new System.Drawing.Rectangle(this.destBody.X + 4, this.destEquipKnights.Bottom + 4, GUI.Current.bitmapWarehouseButton.Width, 16);
+			graphics.Dispose();
+			bitmap.Dispose();
 		}
 		
 		public override void Draw(Graphics g)
 		{
-			g.FillRectangle(new TextureBrush(GUI.Current.bitmapF), this.destArea);
+			using (TextureBrush brush = new TextureBrush(GUI.Current.bitmapF))
+				g.FillRectangle(brush, this.destArea);
 			g.DrawRectangle(Pens.Black, this.destArea);
 			g.DrawImage(GUI.Current.bitmapTitle, this.destTitle);
 			g.DrawRectangle(Pens.Black, this.destBody);
@@ -321,6 +325,7 @@ namespace ELBEFEN
 			g.DrawImage(GUI.Current.bitmapSwordsIcon, this.destSwordsIcon, 0, 0, GUI.Current.bitmapSwordsIcon.Width, GUI.Current.bitmapSwordsIcon.Height, GraphicsUnit.Pixel, imageAttributes);
 			g.DrawImage(GUI.Current.bitmapArmorIcon, this.destArmorIcon, 0, 0, GUI.Current.bitmapArmorIcon.Width, GUI.Current.bitmapArmorIcon.Height, GraphicsUnit.Pixel, imageAttributes);
 			g.DrawImage(GUI.Current.bitmapHorsesIcon, this.destHorsesIcon, 0, 0, GUI.Current.bitmapHorsesIcon.Width, GUI.Current.bitmapHorsesIcon.Height, GraphicsUnit.Pixel, imageAttributes);
+			imageAttributes.Dispose();
 			g.DrawString("Warehouse", GUI.Current.fontTitles, Brushes.Black, this.destTitle);
 			g.DrawString("Forge swords", GUI.Current.fontSmall, Brushes.Black, new System.Drawing.Rectangle(this.destForgeSwords.X + (this.destForgeSwords.Width - (int)g.MeasureString("Forge swords", GUI.Current.fontSmall).Width) / 2, this.destForgeSwords.Y, this.destForgeSwords.Width, this.destForgeSwords.Height));
 			g.DrawString("Forge armor", GUI.Current.fontSmall, Brushes.Black, new System.Drawing.Rectangle(this.destForgeArmor.X + (this.destForgeArmor.Width - (int)g.MeasureString("Forge armor", GUI.Current.fontSmall).Width) / 2, this.destForgeArmor.Y, this.destForgeArmor.Width, this.destForgeArmor.Height));

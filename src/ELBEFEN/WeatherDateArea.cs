@@ -41,7 +41,8 @@ namespace ELBEFEN
     private void Init()
     {
       //Prepare the graphics area
-      Graphics gfx = Graphics.FromImage(new Bitmap(2, 2));
+      Bitmap bitmap = new Bitmap(2, 2);
+      Graphics gfx = Graphics.FromImage(bitmap);
 
       //Prepare destination
       destArea = new Rectangle(location.X, location.Y, width, height);
@@ -66,6 +67,8 @@ namespace ELBEFEN
       destWeatherDateYearValue = new Rectangle(destWeatherDateYear.Right + 4,
                                                destWeatherDateYear.Y,
                                                32, valuesHeight);
+      gfx.Dispose();
+      bitmap.Dispose();
     }
 
     #endregion // Private methods
