@@ -606,13 +606,6 @@ namespace ELBEFEN
 			{
 				if(Over[0])
 					OnMouseMoveEvent(0);
-
-				for(int i = 1; i < Over.Length; i++)
-					if(Over[i])
-					{
-						OnMouseMoveEvent(i*10);
-						break;
-					}
 			}		
 		}
 	}
