@@ -1,5 +1,5 @@
 // Stand-in for Tao.Platform.Windows, whose Gdi, User and Wgl call gdi32, user32 and opengl32 and
-// so run on Windows only. It holds only what src/Graphics/OpenGL.cs calls, and makes and shows the
+// so run on Windows only. It holds only what src/Battle/OpenGL.cs calls, and makes and shows the
 // OpenGL context of a window through GLX (Debian's Tao.Platform.X11) on a display connection of
 // its own. A device context here is the X window itself (Control.Handle under Mono's X11 forms).
 using System;
