@@ -127,6 +127,7 @@ namespace ELBEFEN {
             g.DrawImage(GUI.Current.bitmapEdge, destArea, 0, 0,
                 GUI.Current.bitmapEdge.Width, GUI.Current.bitmapEdge.Height, GraphicsUnit.Pixel, imAtt);
             imAtt.Dispose();
+            Pen edge = new Pen(Color.FromArgb(130, 86, 48), 2);
             for (int i = 0; i < 12; i++) {
                 if (this.iconOver[i])
                     g.DrawImage(getImage(actions[i], true), destIcons[i], 0, 0, GUI.Current.bitmapNone.Width,
@@ -134,10 +135,9 @@ namespace ELBEFEN {
                 else
                     g.DrawImage(getImage(actions[i], false), destIcons[i], 0, 0, GUI.Current.bitmapNone.Width,
                         GUI.Current.bitmapNone.Height, GraphicsUnit.Pixel);
-                Pen edge = new Pen(Color.FromArgb(130, 86, 48), 2);
                 g.DrawRectangle(edge, destIcons[i]);
-                edge.Dispose();
             }
+            edge.Dispose();
             if (closeOver) 
                 g.DrawImage(GUI.Current.bitmapAlterplanCloseOver, destClose);
             else g.DrawImage(GUI.Current.bitmapAlterplanClose, destClose);
